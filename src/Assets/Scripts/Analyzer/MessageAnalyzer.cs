@@ -1,0 +1,5 @@
+using UnityEngine;
+
+[RequireComponent(typeof(exSpriteFont))]
+public class MessageAnalyzer : MonoBehaviour {
+}

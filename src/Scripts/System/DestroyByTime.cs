@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DestroyByTime : MonoBehaviour {
+	
+	public float destroyTime = 5f;
+	void Start ()
+	{
+		Destroy(gameObject, destroyTime);
+	}
+
+}
