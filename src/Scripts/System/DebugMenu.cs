@@ -46,7 +46,7 @@ public class DebugMenu : EL_ProtectSingleton<DebugMenu>
                 {
                     isView = false;
                 }
-                else if( menu.GetCurrentState() == Menu_Game.STATE.MAIN )
+                else if( menu.GetCurrentState() == Menu_Game.STATE.MAIN_PUZZLE )
                 {
                     isView = true;
                 }

@@ -9,7 +9,7 @@ public class DebugUtil {
         StackFrame stackFrame = new StackFrame(1, true);
         string call_name = stackFrame.GetFileName();
         call_name = call_name.Substring(call_name.LastIndexOf('/') + 1);
-        Debug.Log("File : " + call_name + ", Called : " + stackFrame.GetMethod() + ", Line : " + stackFrame.GetFileLineNumber() + ", Log :" + log);
+        UnityEngine.Debug.Log("File : " + call_name + ", Called : " + stackFrame.GetMethod() + ", Line : " + stackFrame.GetFileLineNumber() + ", Log :" + log);
     }
 
     public static void LogError(string log)
@@ -19,6 +19,6 @@ public class DebugUtil {
         StackFrame stackFrame = new StackFrame(1, true);
         string call_name = stackFrame.GetFileName();
         call_name = call_name.Substring(call_name.LastIndexOf('/') + 1);
-        Debug.LogError("File : " + call_name + ", Called : " + stackFrame.GetMethod() + ", Line : " + stackFrame.GetFileLineNumber() + ", Log :" + log);
+        UnityEngine.Debug.LogError("File : " + call_name + ", Called : " + stackFrame.GetMethod() + ", Line : " + stackFrame.GetFileLineNumber() + ", Log :" + log);
     }
 }

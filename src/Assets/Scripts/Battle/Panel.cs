@@ -26,6 +26,7 @@ public class Panel : MonoBehaviour
 	public enum ERASE_STATE
 	{
 		NONE = 0,
+		NON_ERASE = NONE, NORMAL = NONE,
 		ERASING,
 		ERASED,
 		
@@ -130,7 +131,7 @@ public class Panel : MonoBehaviour
 		isFall = false;
 	}
 	
-	public static Vector3 CalcPosition(PanelIndex index, bool isBlank)
+	public static Vector3 CalcPosition(PanelIndex index, bool isBlank = false)
 	{
 		float z = 0f;
 		if (isBlank)

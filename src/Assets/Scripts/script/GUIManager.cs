@@ -199,7 +199,7 @@ public class GUIManager : EL_Singleton<GUIManager>
 		if (! menuDict.ContainsKey(name)) {
 			return;
 		}
-		currentOpend = null;
+		if (currentOpend == name) currentOpend = string.Empty;
 
 		menuDict[name].Close(animationName);
 	}
@@ -211,7 +211,7 @@ public class GUIManager : EL_Singleton<GUIManager>
 		popupDict[popupName].Open(animationName);
 	}
 	
-	public void ClosePopup(string popupName, string animationName) {
+	public void ClosePopup(string popupName, string animationName = "Default") {
 		if (! popupDict.ContainsKey(popupName)) {
 			return;
 		}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Base of the game's data assets (MessageData, StageData, PlayerParamData, EnemyParamData, MapData).
+public class DataClassBase : ScriptableObject
+{
+}
