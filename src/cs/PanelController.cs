@@ -213,6 +213,7 @@ public class PanelController : MonoBehaviour
                 }
             }
         }
+        while (reserve_panel.Count > 0) Destroy(reserve_panel.Dequeue().gameObject);
     }
 
     //動いているパネルが一つでもあるか？
@@ -588,7 +589,7 @@ public class PanelController : MonoBehaviour
     {
         foreach(Panel panel in grid)
         {
-            panel.Shake();
+            if (panel != null) panel.Shake();
         }
     }
 

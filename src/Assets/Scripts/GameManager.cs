@@ -60,6 +60,7 @@ public class GameManager : EL_Singleton<GameManager> {
 		}
 
 		SaveData.Initialize();
+		SaveData.resetRankingPoint();
 		int prevLv = 0;
 		int nowLv = 0;
 		ExpApply(ref prevLv, ref nowLv);

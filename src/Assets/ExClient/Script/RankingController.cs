@@ -156,7 +156,7 @@ public class RankingController : EL_Singleton<RankingController>
 		string userKey = EL_Singleton<RankingController>.GetInstance().encryptedUniqueId;
 		int score = SaveData.save_field.ranking_point;
 		string userName2 = userName;
-		string level = SaveData.save_field.level.ToString();
+		string level = (SaveData.save_field.level + 1).ToString();
 
 		sendData2(userKey, score, userName2, level);
 	}
@@ -166,7 +166,7 @@ public class RankingController : EL_Singleton<RankingController>
 		string userKey = EL_Singleton<RankingController>.GetInstance().encryptedUniqueId;
 		int score = SaveData.save_field.ranking_point;
 		string userName = SaveData.save_field.user_name;
-		string level = SaveData.save_field.level.ToString();
+		string level = (SaveData.save_field.level + 1).ToString();
 		sendData2(userKey, score, userName, level);
 	}
 	public void getDataTotal() {

@@ -101,7 +101,7 @@ public class Menu_Ranking : EX2D_GUIController {
             GUIManager GUI = EL_Singleton<GUIManager>.GetInstance();
             string pt = GUI.GetMessage(Message.Common_msg.RANKING_PT);
             string lv = GUI.GetMessage(Message.Common_msg.RANKING_LV);
-            my_score.SetLV(lv + SaveData.save_field.level);
+            my_score.SetLV(lv + (SaveData.save_field.level + 1));
             my_score.SetName(SaveData.save_field.user_name);
             my_score.SetPoint(pt);
             my_score.SetRank(string.Empty);
