@@ -177,6 +177,9 @@ public static partial class Shell
 			// The ranking board's medals (rank_1..3 sprites of the rows).
 			foreach (exSprite m in go.GetComponentsInChildren<exSprite>())
 				if (m.enabled && m.name.StartsWith("rank_")) sb.AppendLine("  medal " + m.name.Substring(5) + ": " + m.transform.parent.name.Replace("(Clone)", " (own row)"));
+			// The login card's stamped days.
+			if (go.GetComponent<Popup_LoginBonus>() != null)
+				sb.AppendLine("  stamps: " + string.Join(" ", Enumerable.Range(1, 7).Where(d => go.transform.FindChild("Frame/Frame0" + d + "/Stamp").gameObject.activeSelf)));
 			string buttons = string.Join(" ", Buttons().Where(b => b.CallBackClass == go).Select(b => b.name.Replace("(Clone)", "")).Distinct());
 			if (buttons != "") sb.AppendLine("  buttons: " + buttons);
 		}

@@ -1215,7 +1215,7 @@ public class Menu_StageSelect : EX2D_GUIController {
 	// エリア選択のステータス画面遷移コールバック
 	private void StageSelectOpen()
 	{
-		m_State		= STATE.CHECK_00;
+		if (m_State < STATE.FADE_IN1 || (m_State > STATE.LOGIN_BONUS_03 && m_State != STATE.INVITE_BONUS)) m_State = STATE.CHECK_00;	// not again while the return's checks run
 	}
 	//============================
 	/*!	エリア変更時のコールバック
