@@ -39,6 +39,12 @@ public static partial class GameScene
 		Kit.Set(puzzle, "back_ground_panel_prefab", Kit.Prefab(Kit.Obj("back_ground_panel", null, typeof(MeshRenderer))));
 		Kit.Set(puzzle, "back_ground_panel_piller", Kit.Prefab(Kit.Obj("back_ground_panel_piller", null, typeof(MeshRenderer))));
 		puzzle.black_panel_prefab = Kit.Prefab(Kit.Obj("black_panel", null, typeof(MeshRenderer), typeof(FadeColor)));
+
+		// The tutorial's GUI parts (GUIManager's prefabs): the finger icon and the black masks that leave four or five panels lit.
+		GUIManager gm = GuiRoot.GetComponent<GUIManager>();
+		Kit.Set(gm, "finger_icon", Kit.Prefab(Kit.Obj("FingerIcon", null, typeof(MeshRenderer))));
+		Kit.Set(gm, "four_piece_blackpnael_prefab", Kit.Prefab(Kit.Obj("FourBlackPanel", null, typeof(MeshRenderer))));
+		Kit.Set(gm, "five_piece_blackpnael_prefab", Kit.Prefab(Kit.Obj("FiveBlackPanel", null, typeof(MeshRenderer))));
 	}
 
 	// A panel: the script, a collider on the root (the raycast reads Panel on the hit object), the model Erase hides.

@@ -122,6 +122,14 @@ public static partial class Shell
 	// The board (y 6 on top) and the battle, while a stage is on screen.
 	static partial void ShowGame(StringBuilder sb)
 	{
+		// The result screen's pictures: win or lose, stars, NEW badges, the player model's pose.
+		Menu_Result result = (Menu_Result)EL_Singleton<GUIManager>.GetInstance().GetMenu("Menu_Result");
+		Player model = result != null ? result.GetComponentInChildren<Player>() : null;
+		if (result != null && result.gameObject.activeSelf)
+			sb.AppendLine("result: " + (result.WinObject.activeSelf ? "win" : result.LoseObject.activeSelf ? "lose" : "?") + ", stars "
+				+ new[] { result.Star01On, result.Star02On, result.Star03On }.Count(s => s.activeSelf)
+				+ (result.NewClearRank.activeSelf ? ", NEW time" : "") + (result.NewHighScore.activeSelf ? ", NEW score" : "")
+				+ (result.NewMaxCombo.activeSelf ? ", NEW combo" : "") + (model != null ? ", model " + model.GetCurrentState() : ""));
 		PuzzleController puzzle = PuzzleController.GetInstance();
 		if (puzzle == null || !puzzle.gameObject.activeInHierarchy) return;
 		Menu_Game game = (Menu_Game)EL_Singleton<GUIManager>.GetInstance().GetMenu("Menu_Game");
@@ -139,6 +147,8 @@ public static partial class Shell
 			sb.AppendLine();
 		}
 		sb.AppendLine("      0   1   2   3   4   5   6    (F fire, H hp, I ice, T thunder, * SP, _ blank, - erasing)");
+		string marks = TutorialMarks(puzzle);
+		if (marks != "") sb.AppendLine("tutorial: " + marks);
 
 		BattleController battle = BattleController.GetInstance();
 		sb.AppendLine("battle: " + battle.GetCurrentState() + ", time " + battle.BattleTimer.ToString("0.0") + " s, kills "
@@ -154,6 +164,22 @@ public static partial class Shell
 				+ battle.RequestThunderSPCount + ", cure " + battle.RequestCureSPCount);
 		Enemy enemy = MapController.GetInstance().GetNextEnemy();
 		if (enemy != null) sb.AppendLine("enemy: " + enemy.GetKind() + " Lv" + enemy.DispLV + ", HP " + enemy.CurrentHP + "/" + enemy.MaxHP + ", " + enemy.GetCurrentState());
+	}
+
+	// The tutorial's finger icon (the panel it points at, back through its cameras and offset) and black masks, while on screen.
+	static string TutorialMarks(PuzzleController puzzle)
+	{
+		List<string> marks = new List<string>();
+		GameObject finger = GameObject.Find("FingerIcon(Clone)");
+		if (finger != null) {
+			Vector3 screen = EL_Singleton<GUIManager>.GetInstance().GUICamera.WorldToScreenPoint(finger.transform.position + new Vector3(0f, 30f, 0f));
+			Vector3 p = puzzle.PuzzleCamera.ScreenToWorldPoint(screen);
+			int x = Mathf.RoundToInt(p.x), y = Mathf.RoundToInt(p.y);
+			if (x >= 0 && x < PanelController.GRID_WIDTH && y >= 0 && y < PanelController.GRID_HEIGHT) marks.Add("finger on " + x + "," + y);
+		}
+		if (GameObject.Find("FourBlackPanel(Clone)") != null) marks.Add("black mask (four panels)");
+		if (GameObject.Find("FiveBlackPanel(Clone)") != null) marks.Add("black mask (five panels)");
+		return string.Join(", ", marks);
 	}
 
 	static string Percent(BattleGauge gauge)

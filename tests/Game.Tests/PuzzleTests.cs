@@ -27,7 +27,7 @@ public static class Play
 		string log = TestGame.ToStageSelect();
 		if (tutorialDone) SaveData.save_field.tutorial_progress = SaveData.TUTORIAL_PROGRESS.PUZZLE;
 		log += TestGame.Run("tap AreaPanel0", "wait 1", "tap GoButton");
-		for (int i = 0; i < 20 && !TestGame.IsOpen("Menu_Game") || Game.GetCurrentState() != Menu_Game.STATE.MAIN_PUZZLE; i++)
+		for (int i = 0; i < 20 && (!TestGame.IsOpen("Menu_Game") || Game.GetCurrentState() != Menu_Game.STATE.MAIN_PUZZLE); i++)
 			log += TestGame.Run("wait 0.5");
 		return log;
 	}
@@ -263,18 +263,14 @@ public class PuzzleTests
 		TestGame.Run("swipe 4 3 left", "swipe 5 3 left");
 		Assert.Equal(2, Play.Puzzle.ChainNum);
 		Assert.Equal(2, Play.Puzzle.MaxChainNum);
-		ChainPanel popup = Object.FindObjectsOfType(typeof(ChainPanel)).Cast<ChainPanel>().FirstOrDefault(c => c.renderer.enabled);
-		Assert.NotNull(popup);
-		Assert.Equal(CountAtlasName("chain"), popup.GetComponent<exSprite>().index);
+		// The popup in flight under the HUD: "chain", with the count 1 (the count before this erase).
+		ChainPanel popup = Play.Game.CompeObj.GetComponentsInChildren<ChainPanel>().Single();
+		Assert.Equal(GameScene.CommonAtlas.GetIndexByName("chain"), popup.GetComponent<exSprite>().index);
+		Assert.Equal(GameScene.CommonAtlas.GetIndexByName("num_1"), popup.transform.FindChild("Count/Count4/Text").GetComponent<exSprite>().index);
 		TestGame.Run("wait 1");
 		// Ice got 3 x 1.1.
 		Assert.Equal(3.3f / 20f, Play.Battle.IceAttackGauge.GetValue(), 3);
 		Assert.Contains("chain 2 (best 2)", TestGame.Run("show"));
-	}
-
-	static int CountAtlasName(string name)
-	{
-		return GameScene.CommonAtlas.GetIndexByName(name);
 	}
 
 	// After more than 2 s the count starts over: no bonus, the best stays 1.

@@ -398,9 +398,9 @@ public class GameManager : EL_Singleton<GameManager> {
 	public static int GetRankPoint(int chapter, int stage,int score,int time){
 		int star = GetRank(chapter,stage,time);
 
-		if( star >= ((int)StageData.ScoreSet.RANK.STAR_1) ){
+		if( star == ((int)StageData.ScoreSet.RANK.STAR_1) ){
 			return (int)((float)score * 1.2f);
-		}else if( star >= ((int)StageData.ScoreSet.RANK.STAR_2) ){
+		}else if( star == ((int)StageData.ScoreSet.RANK.STAR_2) ){
 			return (int)((float)score * 1.1f);
 		}else if( star >= ((int)StageData.ScoreSet.RANK.STAR_3) ){
 			return score;
