@@ -295,6 +295,7 @@ public class PanelController : MonoBehaviour
                     continue;
                 }
 
+                if (panel.Type >= Panel.TYPE.MAX_NORMAL_PANEL_NUM) { grid[x, y] = null; Destroy(panel.gameObject); continue; }
                 grid[x, y] = null;
                 panel.gameObject.SetActive(false);
                 reserve_panel.Enqueue(panel);
@@ -524,7 +525,7 @@ public class PanelController : MonoBehaviour
 
                     if(!x_erased)
                     {
-                        CreateEffect(position, type, erase_count);
+                        CreateEffect(position, type, erase_count * EL_Singleton<PuzzleController>.GetInstance().GetChainBonus());
                     }
                 }
 

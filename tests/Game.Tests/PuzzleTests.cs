@@ -273,6 +273,22 @@ public class PuzzleTests
 		Assert.Contains("chain 2 (best 2)", TestGame.Run("show"));
 	}
 
+	// A chain whose second erase is a row only: its power is count x chain bonus too (thunder 3 x 1.1).
+	[Fact]
+	public void Chain_RowOnlyErase_GetsTheBonus()
+	{
+		Play.StartStage();
+		Play.Arrange(Play.BoardA);
+		TestGame.Run("swipe 4 3 left", "wait 1");
+		// The blank is at 4,3 now; row 3 gets T T _ T, no line before the slide.
+		Play.Arrange(new[] { "I F H I F H I", "H I F H I F H", "F H I F H I F", "I F H I F H I", "H I F H I F H", "F H I F H I F",
+			"I F H I F H I", "H I F H I F H", "F H T T _ T F", "I F H I F H I", "H I F H I F H", "F H I F H I F" });
+		Assert.False(Play.HasLine());
+		TestGame.Run("swipe 5 3 left", "wait 1");
+		Assert.Equal(2, Play.Puzzle.MaxChainNum);
+		Assert.Equal(3.3f / 20f, Play.Battle.ThunderAttackGauge.GetValue(), 3);
+	}
+
 	// After more than 2 s the count starts over: no bonus, the best stays 1.
 	[Fact]
 	public void Chain_AfterTwoSeconds_StartsOver()
@@ -314,5 +330,7 @@ public class PuzzleTests
 		// The player took the queued fire attack at once (or it waits in the queue).
 		Assert.True(Play.Battle.RequestFireSPCount == 1 || Play.Battle.GetPlayer().GetCurrentState() == Player.STATE.FIRE_ATTACK);
 		Assert.NotEqual(Panel.TYPE.FIRE_SP, Play.Grid[0, 0].Type);
+		// The tapped SP panel is gone for good: not on the board, not in the reserve.
+		Assert.DoesNotContain(Play.Puzzle.PanelController.GetComponentsInChildren<Panel>(true), p => p.Type == Panel.TYPE.FIRE_SP);
 	}
 }

@@ -15,6 +15,8 @@ public static class TestGame
 	public static string Start(string prefs = null)
 	{
 		prefs = prefs ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N") + ".json");
+		// As the program does: the game's ranking requests go to the stand-in server on this machine.
+		Property.ApiUrl = RankingServer.Start();
 		GameScene.Build(prefs);
 		Shell.Exec("frames 60");
 		return prefs;
