@@ -7,13 +7,11 @@ namespace UnityEngine
 	public class ScriptableObject : Object
 	{
 		public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 	}
 
 	public class Shader : Object
 	{
-		static readonly Dictionary<string, Matrix4x4> s_Matrices = new Dictionary<string, Matrix4x4>();
-		public static void SetGlobalMatrix(string propertyName, Matrix4x4 mat) { s_Matrices[propertyName] = mat; }
+		public static void SetGlobalMatrix(string propertyName, Matrix4x4 mat) { }
 	}
 
 	// Named colours and textures; renderer.material hands out a per-renderer copy.
@@ -24,11 +22,9 @@ namespace UnityEngine
 		Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
 
 		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { shader = source.shader; name = source.name; CopyPropertiesFromMaterial(source); }
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public bool HasProperty(string name) { return m_Colors.ContainsKey(name) || m_Textures.ContainsKey(name); }
 		public Color GetColor(string name) { Color c; return m_Colors.TryGetValue(name, out c) ? c : Color.white; }
 		public void SetColor(string name, Color c) { m_Colors[name] = c; }
 		public Texture GetTexture(string name) { Texture t; m_Textures.TryGetValue(name, out t); return t; }
@@ -46,44 +42,36 @@ namespace UnityEngine
 		}
 	}
 
-	public class Texture : Object
-	{
-		public int width = 4, height = 4;
-	}
+	public class Texture : Object { }
 	public class Texture2D : Texture
 	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		internal Texture2D() { }
 	}
 
 	// ---- audio ----
 
-	// A clip: name and length (blank clips last 1 s). new AudioClip() or AudioClip.Create(name) for the host.
+	// A clip: name and length (blank clips last 1 s).
 	public class AudioClip : Object
 	{
 		public float length = 1f;
 		public AudioClip() { }
-		public static AudioClip Create(string name) { return Create(name, 1f); }
-		public static AudioClip Create(string name, float length) { AudioClip c = new AudioClip(); c.name = name; c.length = length; return c; }
 	}
 
 	// Plays nothing: keeps the values; play time passes with the frames (real time, times the pitch).
 	public class AudioSource : Behaviour, IFrameTicker
 	{
 		public AudioClip clip;
-		public bool loop, mute, playOnAwake = true;
+		public bool loop;
 		public float volume = 1f, pitch = 1f;
 		bool m_Playing, m_Paused;
 		float m_Time;
 		List<float> m_OneShots = new List<float>();
 
 		public bool isPlaying { get { return (m_Playing && !m_Paused) || m_OneShots.Count > 0; } }
-		public float time { get { return m_Time; } set { m_Time = value; } }
 
 		public void Play() { m_Playing = clip != null; m_Paused = false; m_Time = 0f; }
 		public void Stop() { m_Playing = false; m_Paused = false; m_Time = 0f; m_OneShots.Clear(); }
 		public void Pause() { m_Paused = true; }
-		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
 		public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null) m_OneShots.Add(c.length); }
 
 		void IFrameTicker.Tick(float dt, float unscaled)

@@ -8,26 +8,12 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
-		public bool orthographic = true;
 		public float nearClipPlane = 0.3f;
-		public float depth;
-		public int cullingMask = -1;
 		// Normalized viewport rectangle.
 		public Rect rect = new Rect(0, 0, 1, 1);
 
 		public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
 		public float aspect { get { Rect r = pixelRect; return r.height > 0 ? r.width / r.height : 1f; } }
-
-		// The first enabled camera tagged MainCamera on an active scene object.
-		public static Camera main
-		{
-			get
-			{
-				foreach (Object o in EngineLoop.SceneObjects(typeof(Camera)))
-					if (((Camera)o).enabled && ((Camera)o).CompareTag("MainCamera")) return (Camera)o;
-				return null;
-			}
-		}
 
 		// Plain orthographic mapping around the camera's position (its rotation is not used).
 		public Vector3 WorldToScreenPoint(Vector3 p)
@@ -46,27 +32,9 @@ namespace UnityEngine
 		}
 		public Ray ScreenPointToRay(Vector3 s) { return new Ray(ScreenToWorldPoint(new Vector3(s.x, s.y, nearClipPlane)), Vector3.forward); }
 
-		// Translation only (camera space looks down -z, as in Unity).
-		public Matrix4x4 cameraToWorldMatrix
-		{
-			get
-			{
-				Vector3 p = transform.position;
-				Matrix4x4 m = Matrix4x4.identity;
-				m.m22 = -1f; m.m03 = p.x; m.m13 = p.y; m.m23 = p.z;
-				return m;
-			}
-		}
-		public Matrix4x4 worldToCameraMatrix
-		{
-			get
-			{
-				Vector3 p = transform.position;
-				Matrix4x4 m = Matrix4x4.identity;
-				m.m22 = -1f; m.m03 = -p.x; m.m13 = -p.y; m.m23 = p.z;
-				return m;
-			}
-		}
+		// Only handed to shaders, which draw nothing here.
+		public Matrix4x4 cameraToWorldMatrix { get { return new Matrix4x4(); } }
+		public Matrix4x4 worldToCameraMatrix { get { return new Matrix4x4(); } }
 	}
 
 	public class Renderer : Component
@@ -89,7 +57,6 @@ namespace UnityEngine
 			}
 			set { m_SharedMaterial = value; m_Instanced = true; }
 		}
-		public Material sharedMaterial { get { return m_SharedMaterial; } set { m_SharedMaterial = value; m_Instanced = false; } }
 
 		// A clone shares the original's material until it asks for its own.
 		internal override void OnCloned(Component original) { m_Instanced = false; }
@@ -104,71 +71,38 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 	}
-	public class BoxCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-		public Vector3 size = Vector3.one;
-	}
+	public class BoxCollider : Collider { }
 
-	public class Rigidbody : Component
-	{
-		public bool isKinematic, useGravity = true;
-	}
+	public class Rigidbody : Component { }
 
 	public class ParticleEmitter : Component
 	{
-		public bool enabled = true, emit = true;
+		public bool enabled = true;
 	}
 
-	// ---- Animation (legacy): clips by name, play state ----
+	// ---- Animation (legacy) ----
 
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+	public enum WrapMode { Loop = 2 }
+	public enum PlayMode { StopAll = 4 }
 
 	public class AnimationClip : Object
 	{
-		public float length = 1f;
 		public WrapMode wrapMode;
 	}
 
 	public class AnimationState
 	{
-		public AnimationClip clip;
-		public bool enabled;
-		public float time, speed = 1f;
-		public float length { get { return clip != null ? clip.length : 1f; } }
-		public float normalizedTime { get { return time / length; } set { time = value * length; } }
+		public float time, normalizedTime;
 	}
 
-	public class Animation : Behaviour, IFrameTicker
+	// The scene gives no legacy clips: none is found and none plays.
+	public class Animation : Behaviour
 	{
-		Dictionary<string, AnimationState> m_States = new Dictionary<string, AnimationState>();
-
-		public AnimationState this[string name] { get { AnimationState s; m_States.TryGetValue(name, out s); return s; } }
-		public void AddClip(AnimationClip clip, string name) { m_States[name] = new AnimationState { clip = clip }; }
-		public AnimationClip GetClip(string name) { AnimationState s; return m_States.TryGetValue(name, out s) ? s.clip : null; }
-		public bool Play(string name, PlayMode mode)
-		{
-			Stop();
-			AnimationState s;
-			if (!m_States.TryGetValue(name, out s)) return false;
-			s.enabled = true;
-			return true;
-		}
-		public void CrossFade(string name, float fadeLength) { Play(name, PlayMode.StopSameLayer); }
-		public void Stop() { foreach (AnimationState s in m_States.Values) { s.enabled = false; s.time = 0f; } }
-
-		void IFrameTicker.Tick(float dt, float unscaled)
-		{
-			foreach (AnimationState s in m_States.Values)
-				if (s.enabled) s.time += dt * s.speed;
-		}
-		internal override void OnCloned(Component original)
-		{
-			m_States = new Dictionary<string, AnimationState>();
-			foreach (KeyValuePair<string, AnimationState> p in ((Animation)original).m_States)
-				m_States[p.Key] = new AnimationState { clip = p.Value.clip, speed = p.Value.speed };
-		}
+		public AnimationState this[string name] { get { return null; } }
+		public AnimationClip GetClip(string name) { return null; }
+		public bool Play(string name, PlayMode mode) { return false; }
+		public void CrossFade(string name, float fadeLength) { }
+		public void Stop() { }
 	}
 
 	// ---- Animator ----
@@ -179,12 +113,6 @@ namespace UnityEngine
 		internal float m_Time;
 		public int nameHash { get { return Animator.StringToHash(m_FullName); } }
 		public float normalizedTime { get { return m_Time; } }
-		public float length { get { return 1f; } }
-		// The full name ("Base Layer.Attack") or the state's own name ("Attack").
-		public bool IsName(string name)
-		{
-			return name == m_FullName || (m_FullName != null && m_FullName.EndsWith("." + name));
-		}
 	}
 
 	// A plain state machine: controller maps each bool parameter to a state's full name; the current state

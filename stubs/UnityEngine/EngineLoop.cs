@@ -19,7 +19,7 @@ namespace UnityEngine
 		// as Unity runs Awake only after the scene's fields are deserialized.
 		public static bool Loading;
 
-		// Drops every object, registered resource, pending input, invoke and log line; time back to 0.
+		// Drops every object, registered resource, pending input and log line; time back to 0.
 		public static void Reset()
 		{
 			foreach (GameObject go in s_Objects)
@@ -31,7 +31,6 @@ namespace UnityEngine
 			s_Behaviours.Clear();
 			s_Tickers.Clear();
 			s_Coroutines.Clear();
-			s_Invokes.Clear();
 			s_Destroys.Clear();
 			Loading = false;
 			QuitRequested = false;
@@ -62,7 +61,7 @@ namespace UnityEngine
 		}
 
 		// One frame: pending Starts (creation order), Update of enabled behaviours on active objects
-		// (creation order), invokes, coroutines, animators and sounds, then deferred Destroys;
+		// (creation order), coroutines, animators and sounds, then deferred Destroys;
 		// Time advances by FrameTime.
 		public static void Step()
 		{
@@ -75,13 +74,12 @@ namespace UnityEngine
 				{
 					mb.m_Started = true;
 					IEnumerator e = CallMethod(mb, "Start", null, false) as IEnumerator;
-					if (e != null) StartCoroutine(mb, e, "Start");
+					if (e != null) StartCoroutine(mb, e);
 				}
 			list = s_Behaviours.ToArray();
 			foreach (MonoBehaviour mb in list)
 				if (mb.m_Started && Runs(mb)) CallMethod(mb, "Update", null, false);
 
-			RunInvokes();
 			RunCoroutines();
 
 			foreach (Component c in s_Tickers.ToArray())
@@ -94,7 +92,6 @@ namespace UnityEngine
 			RunDestroys();
 			Cleanup();
 		}
-		public static void Run(int frames) { for (int i = 0; i < frames; i++) Step(); }
 
 		// Sends a message (OnApplicationPause, OnApplicationQuit) to every behaviour on active objects.
 		public static void Broadcast(string method, object arg = null)
@@ -130,9 +127,6 @@ namespace UnityEngine
 		static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		static readonly List<Component> s_Tickers = new List<Component>();
 		static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-
-		class InvokeEntry { public MonoBehaviour owner; public string name; public double due; public bool dead; }
-		static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
 
 		class DestroyEntry { public Object obj; public double due; }
 		static readonly List<DestroyEntry> s_Destroys = new List<DestroyEntry>();
@@ -198,7 +192,7 @@ namespace UnityEngine
 					if (!nowActive && c is Animator) ((Animator)c).ResetState();
 					MonoBehaviour mb = c as MonoBehaviour;
 					if (mb == null) continue;
-					if (!nowActive) StopCoroutines(mb, null, null);
+					if (!nowActive) StopCoroutines(mb);
 					else if (!mb.m_Awoken && !Loading) DoAwake(mb);
 				}
 			}
@@ -271,8 +265,7 @@ namespace UnityEngine
 			c.m_Destroyed = true;
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb == null) return;
-			StopCoroutines(mb, null, null);
-			CancelInvoke(mb, null);
+			StopCoroutines(mb);
 		}
 
 		static void Cleanup()
@@ -281,7 +274,6 @@ namespace UnityEngine
 			s_Behaviours.RemoveAll(o => o.m_Destroyed);
 			s_Tickers.RemoveAll(o => o.m_Destroyed);
 			s_Coroutines.RemoveAll(c => c.m_Done);
-			s_Invokes.RemoveAll(i => i.dead);
 		}
 
 		// ---- reflection: messages ----
@@ -403,11 +395,10 @@ namespace UnityEngine
 				try { Assembly.Load(new AssemblyName(n)); } catch (Exception) { }
 			}
 		}
-		internal static bool TypeNamed(Type t, string name) { return t.Name == name || t.FullName == name; }
 
 		// ---- coroutines ----
 
-		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string name)
+		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (mb.m_Destroyed || !mb.m_GameObject.activeInHierarchy)
@@ -415,7 +406,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { m_Owner = mb, m_Routine = routine, m_MethodName = name };
+			Coroutine c = new Coroutine { m_Owner = mb };
 			c.m_Stack.Push(routine);
 			s_Coroutines.Add(c);
 			Advance(c);
@@ -471,40 +462,10 @@ namespace UnityEngine
 			return Time.frameCount > c.m_YieldFrame;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour mb, string name, IEnumerator routine)
+		internal static void StopCoroutines(MonoBehaviour mb)
 		{
 			foreach (Coroutine c in s_Coroutines)
-				if (c.m_Owner == (object)mb && (name == null || c.m_MethodName == name) && (routine == null || c.m_Routine == routine))
-					c.m_Done = true;
-		}
-
-		// ---- invokes ----
-
-		internal static void AddInvoke(MonoBehaviour mb, string name, float time)
-		{
-			s_Invokes.Add(new InvokeEntry { owner = mb, name = name, due = Time.s_Time + Math.Max(0f, time) });
-		}
-		internal static void CancelInvoke(MonoBehaviour mb, string name)
-		{
-			foreach (InvokeEntry i in s_Invokes)
-				if (i.owner == (object)mb && (name == null || i.name == name)) i.dead = true;
-		}
-		internal static bool IsInvoking(MonoBehaviour mb, string name)
-		{
-			foreach (InvokeEntry i in s_Invokes)
-				if (!i.dead && i.owner == (object)mb && (name == null || i.name == name)) return true;
-			return false;
-		}
-		static void RunInvokes()
-		{
-			foreach (InvokeEntry i in s_Invokes.ToArray())
-			{
-				if (i.dead) continue;
-				if (i.owner.m_Destroyed) { i.dead = true; continue; }
-				if (i.due > Time.s_Time + 1e-5) continue;
-				i.dead = true;
-				CallMethod(i.owner, i.name, null, false);
-			}
+				if (c.m_Owner == (object)mb) c.m_Done = true;
 		}
 	}
 }

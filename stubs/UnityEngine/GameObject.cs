@@ -15,12 +15,7 @@ namespace UnityEngine
 		internal int m_Layer;
 		internal string m_Tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 		internal GameObject(string name, bool register)
 		{
 			m_Name = name;
@@ -40,7 +35,6 @@ namespace UnityEngine
 		public Transform transform { get { return m_Transform; } }
 		public int layer { get { return m_Layer; } set { m_Layer = value; } }
 		public string tag { get { return m_Tag; } set { m_Tag = value; } }
-		public bool CompareTag(string t) { return m_Tag == t; }
 
 		public bool activeSelf { get { return m_ActiveSelf; } }
 		public bool activeInHierarchy
@@ -52,7 +46,6 @@ namespace UnityEngine
 				return true;
 			}
 		}
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public void SetActive(bool value)
 		{
 			if (m_ActiveSelf == value) return;
@@ -84,12 +77,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_Components)
-				if (!c.m_Destroyed && EngineLoop.TypeNamed(c.GetType(), type)) return c;
-			return null;
-		}
 		public Component[] GetComponents(Type type)
 		{
 			List<Component> list = new List<Component>();
@@ -104,7 +91,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			if (!includeInactive && !activeInHierarchy) return null;
@@ -119,9 +105,7 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
 
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
 			List<Component> list = new List<Component>();
@@ -151,28 +135,12 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!activeInHierarchy) return;
 			if (!EngineLoop.Deliver(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			if (!activeInHierarchy) return;
-			bool any = false;
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-				any |= EngineLoop.Deliver(t.m_GameObject, methodName, value);
-			if (!any && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!activeInHierarchy) return;

@@ -6,14 +6,12 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		internal static double s_Time, s_Real;
+		internal static double s_Time;
 		static float s_DeltaTime = EngineLoop.FrameTime, s_Unscaled = EngineLoop.FrameTime, s_TimeScale = 1f;
 		static int s_Frame;
 
 		public static float deltaTime { get { return s_DeltaTime; } }
 		public static float unscaledDeltaTime { get { return s_Unscaled; } }
-		public static float time { get { return (float)s_Time; } }
-		public static float realtimeSinceStartup { get { return (float)s_Real; } }
 		public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = Math.Max(0f, value); } }
 		public static int frameCount { get { return s_Frame; } }
 
@@ -23,16 +21,15 @@ namespace UnityEngine
 			s_Unscaled = EngineLoop.FrameTime;
 			s_DeltaTime = EngineLoop.FrameTime * s_TimeScale;
 			s_Time += s_DeltaTime;
-			s_Real += EngineLoop.FrameTime;
 		}
 		internal static void ResetClock()
 		{
-			s_Time = 0; s_Real = 0; s_Frame = 0; s_TimeScale = 1f;
+			s_Time = 0; s_Frame = 0; s_TimeScale = 1f;
 			s_DeltaTime = EngineLoop.FrameTime; s_Unscaled = EngineLoop.FrameTime;
 		}
 	}
 
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3 }
 
 	public struct Touch
 	{
@@ -44,7 +41,7 @@ namespace UnityEngine
 		public TouchPhase phase { get; set; }
 	}
 
-	public enum KeyCode { None = 0, Escape = 27, Mouse0 = 323 }
+	public enum KeyCode { Escape = 27, Mouse0 = 323 }
 
 	public static class Input
 	{
@@ -68,8 +65,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return button == 0 && s_Cur.down && !s_Prev.down; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && !s_Cur.down && s_Prev.down; }
 
-		public static bool GetKey(KeyCode key) { return key == KeyCode.Escape ? s_Escape : key == KeyCode.Mouse0 && s_Cur.down; }
-		public static bool GetKeyDown(KeyCode key) { return key == KeyCode.Escape ? s_Escape : key == KeyCode.Mouse0 && GetMouseButtonDown(0); }
 		public static bool GetKeyUp(KeyCode key) { return key == KeyCode.Escape ? s_Escape : key == KeyCode.Mouse0 && GetMouseButtonUp(0); }
 
 		// What Physics.Raycast hits this frame: the target while the pointer is down, and on the release frame.
@@ -174,6 +169,5 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 		public static implicit operator LayerMask(int intVal) { LayerMask m = new LayerMask(); m.m_Mask = intVal; return m; }
 		public static int NameToLayer(string layerName) { return Array.IndexOf(s_Names, layerName); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? s_Names[layer] ?? "" : ""; }
 	}
 }

@@ -1,6 +1,5 @@
 // Stands in for the Unity engine: Debug, Application, Screen, Random, Handheld, the immediate-mode GUI (compile only).
 using System;
-using System.IO;
 
 namespace UnityEngine
 {
@@ -18,19 +17,12 @@ namespace UnityEngine
 		public static void LogWarning(object message) { Write("Warning: " + Text(message)); }
 		public static void LogError(object message) { Write("Error: " + Text(message)); }
 		public static void LogException(Exception exception) { Write("Exception: " + exception); }
-		public static void Break() { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 	}
 
-	public enum RuntimePlatform { Android = 11 }
-	public enum SystemLanguage { English = 10, Japanese = 22 }
+	public enum SystemLanguage { English = 10 }
 
 	public static class Application
 	{
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
-		public static int targetFrameRate { get; set; }
-		public static string persistentDataPath { get { return Path.Combine(AppContext.BaseDirectory, "persistent"); } }
 		// Ends the host's loop.
 		public static void Quit() { EngineLoop.QuitRequested = true; }
 	}
@@ -45,7 +37,6 @@ namespace UnityEngine
 	{
 		public static int width { get { return 480; } }
 		public static int height { get { return 800; } }
-		public static int sleepTimeout { get; set; }
 	}
 
 	// Unity's Random: Range(int) excludes max, Range(float) includes it; seed makes it repeat.
@@ -54,7 +45,6 @@ namespace UnityEngine
 		static System.Random s_Rng = new System.Random();
 		static int s_Seed;
 		public static int seed { get { return s_Seed; } set { s_Seed = value; s_Rng = new System.Random(value); } }
-		public static float value { get { return (float)s_Rng.NextDouble(); } }
 		public static int Range(int min, int max) { return min >= max ? min : s_Rng.Next(min, max); }
 		public static float Range(float min, float max)
 		{

@@ -62,7 +62,6 @@ namespace UnityEngine
 		{
 			if (Alive(obj)) EngineLoop.DestroyNow(obj);
 		}
-		public static void DontDestroyOnLoad(Object target) { }
 
 		public static Object FindObjectOfType(Type type)
 		{

@@ -33,7 +33,6 @@ namespace UnityEngine
 		}
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			Type type = systemTypeInstance ?? typeof(Object);
@@ -48,15 +47,6 @@ namespace UnityEngine
 			o = LoadData(p, type) ?? Placeholder(p, type);
 			if (o != null) loaded.Add(o);
 			return o;
-		}
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-		public static Object[] LoadAll(string path, Type type)
-		{
-			string p = Norm(path) + "/";
-			List<Object> list = new List<Object>();
-			foreach (KeyValuePair<string, Object> r in s_Registered)
-				if (r.Key.StartsWith(p, StringComparison.OrdinalIgnoreCase) && type.IsInstanceOfType(r.Value)) list.Add(r.Value);
-			return list.ToArray();
 		}
 		public static void UnloadAsset(Object assetToUnload) { }
 		public static void UnloadUnusedAssets() { }
@@ -228,18 +218,11 @@ namespace UnityEngine
 			}
 		}
 
-		public static void SetInt(string key, int value) { Data[key] = value; }
-		public static void SetFloat(string key, float value) { Data[key] = value; }
 		public static void SetString(string key, string value) { Data[key] = value ?? ""; }
-		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static int GetInt(string key, int defaultValue) { object v; return Data.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { object v; return Data.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { object v; return Data.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
 		public static bool HasKey(string key) { return Data.ContainsKey(key); }
 		public static void DeleteKey(string key) { Data.Remove(key); }
-		public static void DeleteAll() { Data.Clear(); }
 		public static void Save()
 		{
 			JObject o = new JObject();
@@ -259,63 +242,24 @@ namespace UnityEngine
 	public sealed class WWWForm
 	{
 		internal readonly List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
-		public Dictionary<string, string> headers
-		{
-			get { Dictionary<string, string> h = new Dictionary<string, string>(); h["Content-Type"] = "application/x-www-form-urlencoded"; return h; }
-		}
 		public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-		public void AddField(string fieldName, string value, System.Text.Encoding e) { AddField(fieldName, value); }
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-		public byte[] data
-		{
-			get
-			{
-				List<string> parts = new List<string>();
-				foreach (KeyValuePair<string, string> f in m_Fields)
-					parts.Add(Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value));
-				return System.Text.Encoding.UTF8.GetBytes(string.Join("&", parts));
-			}
-		}
 	}
 
-	// A real HTTP request on a background task (POST when a form or data is given). isDone when answered;
-	// error is null on a 2xx answer, else the status or the connection failure. A coroutine may yield it.
-	public class WWW : IDisposable
+	// A real HTTP POST of a form on a background task. Error is null on a 2xx answer, else the status or
+	// the connection failure. A coroutine may yield it.
+	public class WWW
 	{
 		static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
 		readonly Task m_Task;
 		volatile bool m_Done;
 		string m_Text = "", m_Error;
-		byte[] m_Bytes = new byte[0];
-		Dictionary<string, string> m_Headers = new Dictionary<string, string>();
-		readonly string m_Url;
 
-		public WWW(string url) : this(url, (byte[])null, null) { }
 		public WWW(string url, WWWForm form)
 		{
-			m_Url = url;
 			HttpContent content = new FormUrlEncodedContent(form != null ? form.m_Fields : new List<KeyValuePair<string, string>>());
 			m_Task = Send(new HttpRequestMessage(HttpMethod.Post, url) { Content = content });
-		}
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
-		public WWW(string url, byte[] postData, Hashtable headers)
-		{
-			m_Url = url;
-			HttpRequestMessage req = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, url);
-			if (postData != null)
-			{
-				req.Content = new ByteArrayContent(postData);
-				req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
-			}
-			if (headers != null)
-				foreach (DictionaryEntry h in headers)
-					if (!req.Headers.TryAddWithoutValidation(h.Key.ToString(), h.Value.ToString()) && req.Content != null)
-					{
-						req.Content.Headers.Remove(h.Key.ToString());
-						req.Content.Headers.TryAddWithoutValidation(h.Key.ToString(), h.Value.ToString());
-					}
-			m_Task = Send(req);
 		}
 
 		async Task Send(HttpRequestMessage req)
@@ -325,12 +269,7 @@ namespace UnityEngine
 				using (HttpResponseMessage res = await s_Client.SendAsync(req).ConfigureAwait(false))
 				{
 					byte[] b = await res.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-					Dictionary<string, string> h = new Dictionary<string, string>();
-					foreach (KeyValuePair<string, IEnumerable<string>> x in res.Headers) h[x.Key.ToUpperInvariant()] = string.Join(",", x.Value);
-					h["STATUS"] = "HTTP/1.1 " + (int)res.StatusCode + " " + res.ReasonPhrase;
-					m_Bytes = b;
 					m_Text = System.Text.Encoding.UTF8.GetString(b);
-					m_Headers = h;
 					m_Error = res.IsSuccessStatusCode ? null : (int)res.StatusCode + " " + res.ReasonPhrase;
 				}
 			}
@@ -348,18 +287,7 @@ namespace UnityEngine
 			return m_Done;
 		}
 
-		public bool isDone { get { return m_Done; } }
-		public float progress { get { return m_Done ? 1f : 0f; } }
-		public float uploadProgress { get { return m_Done ? 1f : 0f; } }
 		public string text { get { return m_Done ? m_Text : ""; } }
-		public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
 		public string error { get { return m_Done ? m_Error : null; } }
-		public string url { get { return m_Url; } }
-		public Dictionary<string, string> responseHeaders { get { return m_Headers; } }
-		public Texture2D texture { get { return new Texture2D(4, 4); } }
-		public AudioClip audioClip { get { return new AudioClip(); } }
-		public void Dispose() { }
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? ""); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s ?? ""); }
 	}
 }

@@ -6,16 +6,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public class iTween : MonoBehaviour {
-	public enum EaseType {
-		easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic,
-		easeInQuart, easeOutQuart, easeInOutQuart, easeInQuint, easeOutQuint, easeInOutQuint,
-		easeInSine, easeOutSine, easeInOutSine, easeInExpo, easeOutExpo, easeInOutExpo,
-		easeInCirc, easeOutCirc, easeInOutCirc, linear, spring,
-		easeInBounce, easeOutBounce, easeInOutBounce, easeInBack, easeOutBack, easeInOutBack,
-		easeInElastic, easeOutElastic, easeInOutElastic, punch
-	}
+	public enum EaseType { easeInQuad, easeOutQuad, easeInCubic, easeInQuart, easeOutSine, easeOutBack }
 	public enum LoopType { none, loop, pingPong }
-	public enum NamedValueColor { _Color, _SpecColor, _Emission, _ReflectColor }
+	public enum NamedValueColor { _Color }
 
 	private string type;			// "move", "scale", "color"
 	private string method;			// "to", "add"
