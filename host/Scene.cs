@@ -113,11 +113,10 @@ public static partial class GameScene
 			string type = Cut(ref s, '#'), field = Cut(ref s, '='), method = Cut(ref s, ':');
 			GameObject go = Kit.Obj(s, parent, typeof(MeshRenderer));
 			if (button) Kit.Button(s, parent, owner.gameObject, method);
-			if (type != null) Comp(go, FindType(type));
+			if (type != null) Kit.Comp(go, FindType(type));
 			if (field != null) {
-				FieldInfo f = Field(owner.GetType(), field);
-				if (f == null) throw new MissingFieldException(owner.GetType().Name, field);
-				f.SetValue(owner, f.FieldType == typeof(GameObject) ? (object)go : Comp(go, f.FieldType));
+				FieldInfo f = Kit.MustField(owner.GetType(), field);
+				f.SetValue(owner, f.FieldType == typeof(GameObject) ? (object)go : Kit.Comp(go, f.FieldType));
 			}
 		}
 	}
@@ -130,18 +129,11 @@ public static partial class GameScene
 			foreach (FieldInfo f in t.GetFields(Kit.All | BindingFlags.DeclaredOnly)) {
 				bool obj = f.FieldType == typeof(GameObject);
 				if (!obj && !typeof(Component).IsAssignableFrom(f.FieldType)) continue;
-				if ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || (UnityEngine.Object)f.GetValue(c) != null) continue;
+				if (!Kit.Serialized(f) || (UnityEngine.Object)f.GetValue(c) != null) continue;
 				Transform found = Find(c.transform, f.Name);
 				GameObject go = found != null ? found.gameObject : Kit.Obj(f.Name, parent, typeof(MeshRenderer));
-				f.SetValue(c, obj ? (object)go : Comp(go, f.FieldType));
+				f.SetValue(c, obj ? (object)go : Kit.Comp(go, f.FieldType));
 			}
-	}
-
-	// The component of that type on go, added when missing.
-	public static Component Comp(GameObject go, Type type)
-	{
-		Component c = go.GetComponent(type);
-		return c != null ? c : go.AddComponent(type);
 	}
 
 	// A descendant by name, nearest first.
@@ -152,15 +144,6 @@ public static partial class GameScene
 		for (int i = 0; i < t.GetChildCount(); i++) {
 			Transform c = Find(t.GetChild(i), name);
 			if (c != null) return c;
-		}
-		return null;
-	}
-
-	static FieldInfo Field(Type t, string name)
-	{
-		for (; t != null; t = t.BaseType) {
-			FieldInfo f = t.GetField(name, Kit.All | BindingFlags.DeclaredOnly);
-			if (f != null) return f;
 		}
 		return null;
 	}

@@ -21,15 +21,20 @@ static class Kit
 			} else go = t.gameObject;
 			parent = go.transform;
 		}
-		foreach (Type c in comps) if (go.GetComponent(c) == null) go.AddComponent(c);
+		foreach (Type c in comps) Comp(go, c);
 		return go;
 	}
 
 	public static T Add<T>(string path, Transform parent = null) where T : Component
 	{
-		GameObject go = Obj(path, parent);
-		T c = go.GetComponent<T>();
-		return c != null ? c : go.AddComponent<T>();
+		return (T)Comp(Obj(path, parent), typeof(T));
+	}
+
+	// The component of that type on go, added when missing.
+	public static Component Comp(GameObject go, Type type)
+	{
+		Component c = go.GetComponent(type);
+		return c != null ? c : go.AddComponent(type);
 	}
 
 	// A button as the menus' raycast finds it: EX2D_Button + BoxCollider on the GUI layer.
@@ -38,7 +43,7 @@ static class Kit
 	{
 		GameObject go = Obj(path, parent, typeof(BoxCollider));
 		go.layer = LayerMask.NameToLayer("GUI");
-		EX2D_Button b = go.GetComponent<EX2D_Button>() ?? go.AddComponent<EX2D_Button>();
+		EX2D_Button b = (EX2D_Button)Comp(go, typeof(EX2D_Button));
 		b.CallBackClass = owner;
 		b.MethodToInvoke = method ?? "";
 		return b;
@@ -47,20 +52,35 @@ static class Kit
 	// Sets a field (public or private, base classes too) as the inspector did.
 	public static void Set(object target, string field, object value)
 	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType) {
-			FieldInfo f = t.GetField(field, All | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(target, value); return; }
-		}
-		throw new MissingFieldException(target.GetType().Name, field);
+		MustField(target.GetType(), field).SetValue(target, value);
 	}
 
 	public static object Get(object target, string field)
 	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType) {
-			FieldInfo f = t.GetField(field, All | BindingFlags.DeclaredOnly);
-			if (f != null) return f.GetValue(target);
+		return MustField(target.GetType(), field).GetValue(target);
+	}
+
+	// A field of the type or its base classes (null when none).
+	public static FieldInfo Field(Type type, string name)
+	{
+		for (Type t = type; t != null; t = t.BaseType) {
+			FieldInfo f = t.GetField(name, All | BindingFlags.DeclaredOnly);
+			if (f != null) return f;
 		}
-		throw new MissingFieldException(target.GetType().Name, field);
+		return null;
+	}
+
+	public static FieldInfo MustField(Type type, string name)
+	{
+		FieldInfo f = Field(type, name);
+		if (f == null) throw new MissingFieldException(type.Name, name);
+		return f;
+	}
+
+	// What Unity's serializer keeps: public fields and [SerializeField] ones.
+	public static bool Serialized(FieldInfo f)
+	{
+		return f.IsPublic || f.GetCustomAttribute<SerializeField>() != null;
 	}
 
 	// Makes a prefab (an asset), registered under a resource path when one is given.
@@ -80,7 +100,7 @@ static class Kit
 			if (mb.GetType().Assembly != typeof(GameManager).Assembly) continue;
 			for (Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(All | BindingFlags.DeclaredOnly)) {
-					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+					if (!Serialized(f)) continue;
 					if (f.IsInitOnly || f.IsLiteral) continue;
 					object v = f.GetValue(mb);
 					if (v is UnityEngine.Object uo ? uo != null : v != null) continue;
@@ -95,8 +115,7 @@ static class Kit
 		if (type == typeof(string)) return "";
 		if (type == typeof(GameObject)) return Prefab(new GameObject(name));
 		if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) {
-			GameObject go = Obj("_" + name, owner);
-			return go.GetComponent(type) ?? go.AddComponent(type);
+			return Comp(Obj("_" + name, owner), type);
 		}
 		if (typeof(UnityEngine.Object).IsAssignableFrom(type) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
 			return Activator.CreateInstance(type);

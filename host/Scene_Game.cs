@@ -97,10 +97,9 @@ public static partial class GameScene
 	// A unit's prefab: an Animator whose bools lead to the named states, and the components.
 	static GameObject Unit(string name, string[] anims, params System.Type[] comps)
 	{
-		GameObject go = Kit.Obj(name, null, typeof(Animator));
-		Animator animator = go.GetComponent<Animator>();
+		GameObject go = Kit.Obj(name, null, comps);
+		Animator animator = (Animator)Kit.Comp(go, typeof(Animator));
 		foreach (string a in anims) animator.controller[a.Split(':')[0]] = "Base Layer." + a.Split(':')[1];
-		foreach (System.Type c in comps) Comp(go, c);
 		return Kit.Prefab(go);
 	}
 

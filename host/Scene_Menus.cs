@@ -104,7 +104,7 @@ public static partial class GameScene
 			typeof(Popup_ClassChangeDialog), typeof(Popup_UnLockChapterDialog), typeof(Popup_ChapterCompleteDialog) }) {
 			EX2D_GUIController p = Popup(t.Name, t);
 			foreach (string spec in DialogParts)
-				if (Field(t, spec.Substring(spec.IndexOf('=') + 1)) != null) Parts(p, p.transform, spec);
+				if (Kit.Field(t, spec.Substring(spec.IndexOf('=') + 1)) != null) Parts(p, p.transform, spec);
 		}
 		Popup("Popup_InviteRewardsDialog", typeof(Popup_InviteReward), "BackGround=background", "Frame=frame", "*Frame/ButtonOK");
 		EX2D_GUIController login = Popup("Popup_LoginBonus", typeof(Popup_LoginBonus), "*BackGround#exSprite", "Frame", "*Frame/ButtonOK:CheckButtonOk");
@@ -146,7 +146,7 @@ public static partial class GameScene
 	static GameObject Template(string name, Type script, Type second, params string[] parts)
 	{
 		GameObject go = Kit.Obj(name, null, typeof(MeshRenderer), script);
-		if (second != null) Comp(go, second);
+		if (second != null) Kit.Comp(go, second);
 		Parts(null, go.transform, parts);
 		EX2D_GUIController c = go.GetComponent<EX2D_GUIController>();
 		if (c != null) Clickable(c);
@@ -156,8 +156,8 @@ public static partial class GameScene
 	// A swipe panel the finger can hit.
 	static void Clickable(EX2D_GUIController c)
 	{
-		Comp(c.gameObject, typeof(MeshRenderer));
-		Comp(c.gameObject, typeof(BoxCollider));
+		Kit.Comp(c.gameObject, typeof(MeshRenderer));
+		Kit.Comp(c.gameObject, typeof(BoxCollider));
 		c.gameObject.layer = LayerMask.NameToLayer("GUI");
 		c.GUILayerMask = GuiMask;
 	}
