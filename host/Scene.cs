@@ -42,6 +42,8 @@ public static partial class GameScene
 
 		// The GUI camera comes first: GUIManager's Start (which hides every menu) runs before GameManager's.
 		GuiRoot = Kit.Obj("GUI", null, typeof(Camera), typeof(GUIManager)).transform;
+		// ex2D's pixel-perfect camera: a GUI world unit is a screen pixel.
+		GuiRoot.GetComponent<Camera>().orthographicSize = Screen.height / 2f;
 		Kit.Obj("Layer_100/FadeIn", GuiRoot, typeof(MeshRenderer));
 		Kit.Obj("Layer_100/FadeOut", GuiRoot, typeof(MeshRenderer));
 		Kit.Obj("GameManager", null, typeof(GameManager));

@@ -27,6 +27,9 @@ public static partial class GameScene
 			"*TitleBar/ButtonBack=BackButton", "TitleBar/TitleText#exSpriteFont", "TitleBar/CompleteObj", "UIBackGround", "BlackObj", "MenuBack");
 		foreach (string b in "Config Help Shop Friend Ranking Brinono".Split(' '))
 			Parts(common, common.transform, "*Menu/" + b, "Menu/" + b + "/" + b + "Text");
+		// The slide-out menu: off the screen until MenuButton opens it.
+		((Menu_Common)common).MenuBarPos = new UIPosition { Default = new Vector3(Screen.width, 0f, 0f), Open = Vector3.zero };
+		common.transform.FindChild("Menu").localPosition = ((Menu_Common)common).MenuBarPos.Default;
 		for (int i = 0; i < 10; i++) Parts(common, common.transform, "BoardTop/CPFrame/CPBar0" + i + "#exSpriteBorder");
 		GUIManager gm = GuiRoot.GetComponent<GUIManager>();
 		gm.CommonAtlas = CommonAtlas;
@@ -43,6 +46,8 @@ public static partial class GameScene
 			"*MenuScore/RankingButton", "MenuScore/RankingButton/RankingSendText", "MenuScore/Star01On", "MenuScore/Star02On", "MenuScore/Star03On");
 		Parts(select, select.transform.FindChild("MenuScore"), "TimeText", "ClearRankText", "MaxComboText", "MaxComboCountText",
 			"HighScoreText", "HighScoreCountText", "RankingPtText", "RankingCountText");
+		// The stage list and the score view swap places: off the screen at Default, on it at Open.
+		select.MenuStagePos = new UIPosition { Default = new Vector3(Screen.width, 0f, 0f), Open = Vector3.zero };
 		select.AreaPanelNum = 7;
 		select.AreaPanelWidth = 90f;
 		select.StagePanelPrefab = StagePanelPrefab = Template("StagePanel", typeof(SwipePanel), typeof(exSprite));

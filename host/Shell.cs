@@ -135,12 +135,18 @@ public static partial class Shell
 		return "";
 	}
 
-	// Buttons a finger can hit now: active, with a collider and a live owner.
+	// Buttons a finger can hit now: active, with a collider and a live owner, on the screen.
 	static IEnumerable<EX2D_Button> Buttons()
 	{
 		foreach (EX2D_Button b in UnityEngine.Object.FindObjectsOfType(typeof(EX2D_Button)))
-			if (b.gameObject.activeInHierarchy && b.GetComponent<Collider>() != null && b.CallBackClass != null && b.CallBackClass.activeInHierarchy)
+			if (b.gameObject.activeInHierarchy && b.GetComponent<Collider>() != null && b.CallBackClass != null && b.CallBackClass.activeInHierarchy
+				&& OnScreen(ScreenPos(b.gameObject)))
 				yield return b;
+	}
+
+	static bool OnScreen(Vector2 p)
+	{
+		return p.x >= 0f && p.x <= Screen.width && p.y >= 0f && p.y <= Screen.height;
 	}
 
 	static bool Takes(EX2D_Button b)

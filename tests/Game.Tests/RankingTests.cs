@@ -97,10 +97,10 @@ public class RankingTests : IDisposable
 		return "http://127.0.0.1:" + port + "/";
 	}
 
-	// Stage select's RankingButton with the name typed into the native dialog.
+	// Stage select's RankingButton (in the first stage's score view) with the name typed into the native dialog.
 	static string SendFromStageSelect(string name)
 	{
-		return TestGame.Run("answer " + name, "tap RankingButton") + AwaitServer();
+		return TestGame.Run("tap AreaPanel0", "wait 1", "answer " + name, "tap RankingButton") + AwaitServer();
 	}
 
 	// Job 1: the header menu's Ranking opens the board with the daily list (medals for 1-3, numbers after, name, points,
@@ -189,7 +189,7 @@ public class RankingTests : IDisposable
 		Assert.Equal("medal1|Alice|" + (40 + points) + " pt|Lv.1", Own());
 	}
 
-	// Sending: a dialog closed without a name sends nothing; an empty name is refused by the server (message shown);
+	// Sending: a dialog closed without a name sends nothing; an empty name is refused by the server (the name error shown);
 	// both keep the points and leave the player nameless.
 	[Fact]
 	public void Send_NoNameOrEmptyName_KeepsPoints()
@@ -198,12 +198,13 @@ public class RankingTests : IDisposable
 		TestGame.ToStageSelect();
 		SaveData.save_field.ranking_point = 80;
 
-		TestGame.Run("tap RankingButton", "wait 1");
+		TestGame.Run("tap AreaPanel0", "wait 1", "tap RankingButton", "wait 1");
 		Assert.Equal(0, CallCount("KumaApiHelper.LoadingStart"));
 
 		TestGame.Run("answer", "tap RankingButton");
 		AwaitServer();
-		Assert.Equal(1, CallCount("KumaApiHelper.ShowMessage("));
+		Assert.Equal(1, CallCount("KumaApiHelper.ShowMessage(" + Msg(Message.Common_msg.RANKING_USER_NAME_ERROR_TITLE) + ", "
+			+ Msg(Message.Common_msg.RANKING_USER_NAME_ERROR_MESSAGE)));
 		Assert.Equal(80, SaveData.save_field.ranking_point);
 		Assert.Equal("", SaveData.save_field.user_name);
 	}

@@ -53,8 +53,8 @@ public class RankingController : EL_Singleton<RankingController>
 				SaveData.save_field.ranking_point = 0;
 			}else if (response.GetField("status").b == false && response.GetField("message").str == "User name error"){
 				Native.ShowMessage(
-					                EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.RANKING_NETWORK_ERROR_TITLE),
-					                EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.RANKING_NETWORK_ERROR_MESSAGE),
+					                EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.RANKING_USER_NAME_ERROR_TITLE),
+					                EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.RANKING_USER_NAME_ERROR_MESSAGE),
 					                EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.RANKING_USER_NAME_ERROR_BUTTONCAPTION)
 				                );
 			}
