@@ -13,6 +13,8 @@ public static partial class Shell
 	static int logMark;
 	static HashSet<string> shown = new HashSet<string>();
 	static Transform sceneOf;
+	// The app is in the background (pause until resume): no frames run.
+	static bool paused;
 
 	// Game commands (swipe, touch, ...) and the board / battle part of show: Shell_Game.cs.
 	static partial void AddGameCommands(Dictionary<string, Func<string[], string>> cmds);
@@ -31,8 +33,8 @@ public static partial class Shell
 				{ "invites", a => { AndroidDevice.InvitesAccepted = int.Parse(a[0]); return ""; } },
 				// The clock moves on MINUTES: the game's saved times (last point recovery, last login) are set back as much.
 				{ "later", a => { Later(double.Parse(a[0], System.Globalization.CultureInfo.InvariantCulture)); Step(1); return ""; } },
-				{ "pause", a => { EngineLoop.Broadcast("OnApplicationPause", true); Step(1); return ""; } },
-				{ "resume", a => { EngineLoop.Broadcast("OnApplicationPause", false); Step(1); return ""; } },
+				{ "pause", a => { EngineLoop.Broadcast("OnApplicationPause", true); paused = true; return ""; } },
+				{ "resume", a => { paused = false; EngineLoop.Broadcast("OnApplicationPause", false); Step(1); return ""; } },
 				{ "show", a => Show() },
 				{ "quit", a => { EngineLoop.Broadcast("OnApplicationQuit"); EngineLoop.QuitRequested = true; return ""; } },
 			};
@@ -46,6 +48,7 @@ public static partial class Shell
 			sceneOf = GameScene.GuiRoot;
 			logMark = 0;
 			shown.Clear();
+			paused = false;
 		}
 		Func<string[], string> cmd;
 		string own;
@@ -60,10 +63,10 @@ public static partial class Shell
 		return output.ToString();
 	}
 
-	// Steps frames (until the game quits); the log lines and menu changes of each frame go to the output.
+	// Steps frames (until the game quits; none while paused); the log lines and menu changes of each frame go to the output.
 	public static void Step(int frames)
 	{
-		for (int i = 0; i < frames && !EngineLoop.QuitRequested; i++) {
+		for (int i = 0; i < frames && !EngineLoop.QuitRequested && !paused; i++) {
 			EngineLoop.Step();
 			// The game asked to quit: the player sends OnApplicationQuit as it closes.
 			if (EngineLoop.QuitRequested) EngineLoop.Broadcast("OnApplicationQuit");

@@ -213,7 +213,10 @@ public class PanelController : MonoBehaviour
                 }
             }
         }
-        while (reserve_panel.Count > 0) Destroy(reserve_panel.Dequeue().gameObject);
+        while (reserve_panel.Count > 0)
+        {
+            Destroy(reserve_panel.Dequeue().gameObject);
+        }
     }
 
     //動いているパネルが一つでもあるか？
@@ -295,7 +298,13 @@ public class PanelController : MonoBehaviour
                     continue;
                 }
 
-                if (panel.Type >= Panel.TYPE.MAX_NORMAL_PANEL_NUM) { grid[x, y] = null; Destroy(panel.gameObject); continue; }
+                if (panel.Type >= Panel.TYPE.MAX_NORMAL_PANEL_NUM)
+                {
+                    grid[x, y] = null;
+                    Destroy(panel.gameObject);
+                    continue;
+                }
+
                 grid[x, y] = null;
                 panel.gameObject.SetActive(false);
                 reserve_panel.Enqueue(panel);
@@ -590,7 +599,10 @@ public class PanelController : MonoBehaviour
     {
         foreach(Panel panel in grid)
         {
-            if (panel != null) panel.Shake();
+            if (panel != null)
+            {
+                panel.Shake();
+            }
         }
     }
 
