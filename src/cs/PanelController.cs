@@ -298,14 +298,12 @@ public class PanelController : MonoBehaviour
                     continue;
                 }
 
+                grid[x, y] = null;
                 if (panel.Type >= Panel.TYPE.MAX_NORMAL_PANEL_NUM)
                 {
-                    grid[x, y] = null;
                     Destroy(panel.gameObject);
                     continue;
                 }
-
-                grid[x, y] = null;
                 panel.gameObject.SetActive(false);
                 reserve_panel.Enqueue(panel);
                 panel = null;
