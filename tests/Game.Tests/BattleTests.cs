@@ -120,6 +120,14 @@ public class BattleTests
 		Assert.False(TestGame.IsOpen("Popup_PauseDialog"));
 	}
 
+	// Common's line-side test: left of the line from seg1 to seg2 is side 1, right of it side 0.
+	[Fact]
+	public void Common_PointLineSide_TellsTheSides()
+	{
+		Assert.Equal(1, Common.PointLineSide(new Vector3(0f, 1f, 0f), Vector3.zero, Vector3.right));
+		Assert.Equal(0, Common.PointLineSide(new Vector3(0f, -1f, 0f), Vector3.zero, Vector3.right));
+	}
+
 	// Job 6: the editor's map preview lays out a MapData's blocks, roads, enemies and sky, then clears it.
 	[Fact]
 	public void MapPreview_LaysOutTheMap()

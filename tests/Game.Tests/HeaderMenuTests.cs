@@ -52,7 +52,11 @@ public class HeaderMenuTests : IDisposable
 		Assert.False(Find("Menu_Common/MenuBack").activeSelf);
 		Assert.True(SoundManager.CheckPlay("UI_BGM_2"));
 
+		// A pressed button gets back its own size, not a unit one.
+		Transform bgmOff = Find("Menu_Option/MenuFrame/BGM_OFF_GREY").transform;
+		bgmOff.localScale = new Vector3(2f, 2f, 1f);
 		TestGame.Run("tap BGM_OFF_GREY", "tap SE_OFF_GREY", "tap VIBE_OFF_GREY", "tap SLEEP_OFF_GREY");
+		Assert.Equal(2f, bgmOff.localScale.x, 4);
 		SaveData.SaveField s = SaveData.save_field;
 		Assert.False(s.bgm_enable || s.env_enable || s.se_enable || s.vibrate_enable || s.screenlock_enable);
 		Assert.False(SoundManager.CheckPlay("UI_BGM_2"));

@@ -94,6 +94,23 @@ public class StageSelectTests : IDisposable
 		Assert.True(Part("Menu_StageSelect/StageArrowRight").activeSelf);
 	}
 
+	// The status panel's class-change pop: opened a second time, it is done only once that opening ends.
+	[Fact]
+	public void StatusPanel_SecondClassChangePop_DoneWhenOpened()
+	{
+		TestGame.ToStageSelect();
+		PlayerStatus status = Part("Menu_StageSelect").GetComponentInChildren<PlayerStatus>();
+		status.ReqClassChangeOpen();
+		TestGame.Run("wait 1");
+		Assert.True(status.CheckClassChangeOpen());
+		status.ReqClassChangeClose();
+		TestGame.Run("wait 3");
+		status.ReqClassChangeOpen();
+		Assert.False(status.CheckClassChangeOpen());
+		TestGame.Run("wait 1");
+		Assert.True(status.CheckClassChangeOpen());
+	}
+
 	// Toward a locked chapter: no arrow, and a swipe is refused.
 	[Fact]
 	public void Chapter_LockedChapterRefused()

@@ -185,7 +185,8 @@ public class GameManager : EL_Singleton<GameManager> {
 			recover_minutes = 0;
 		}
 		if (recover_minutes >= 1) {
-			SaveData.save_field.last_time = now;
+			// 回復した分だけ進め、端数の時間は残す
+			SaveData.save_field.last_time = prev.AddMinutes((int)recover_minutes * 7);
 		}
 		SaveData.AddCommandPoint((int)recover_minutes);
 	}

@@ -180,8 +180,9 @@ public static class Native {
 	}
     
     public static String RequestInviteCreate() {
-		AndroidJavaClass kumaApiHelper = new AndroidJavaClass(Property.BundleIdentifier + ".KumaApiHelper");
-		return kumaApiHelper.CallStatic<String>("RequestInviteCreate");
+		using (AndroidJavaClass kumaApiHelper = new AndroidJavaClass(Property.BundleIdentifier + ".KumaApiHelper")) {
+			return kumaApiHelper.CallStatic<String>("RequestInviteCreate");
+		}
     }
 
     public static void ShowInviteInput() {

@@ -116,7 +116,7 @@ public class DebugMenu : EL_ProtectSingleton<DebugMenu>
 
                     case INTERFACE.INT_FIELD:
                         Rect r3 = new Rect(r.x + r.width, r.y, r.width, r.height);
-                        flags[count].val = int.Parse( GUI.TextField(r3, flags[count].val.ToString()) );
+                        int.TryParse( GUI.TextField(r3, flags[count].val.ToString()), out flags[count].val );
                         break;
                 }
 

@@ -7,7 +7,7 @@ public class DebugUtil {
 		if( Property.release ) return;
 
         StackFrame stackFrame = new StackFrame(1, true);
-        string call_name = stackFrame.GetFileName();
+        string call_name = stackFrame.GetFileName() ?? string.Empty;
         call_name = call_name.Substring(call_name.LastIndexOf('/') + 1);
         UnityEngine.Debug.Log("File : " + call_name + ", Called : " + stackFrame.GetMethod() + ", Line : " + stackFrame.GetFileLineNumber() + ", Log :" + log);
     }
@@ -17,7 +17,7 @@ public class DebugUtil {
 		if( Property.release ) return;
         
         StackFrame stackFrame = new StackFrame(1, true);
-        string call_name = stackFrame.GetFileName();
+        string call_name = stackFrame.GetFileName() ?? string.Empty;
         call_name = call_name.Substring(call_name.LastIndexOf('/') + 1);
         UnityEngine.Debug.LogError("File : " + call_name + ", Called : " + stackFrame.GetMethod() + ", Line : " + stackFrame.GetFileLineNumber() + ", Log :" + log);
     }

@@ -26,7 +26,7 @@ public class EffectTweenPanelToBattle : EffectBase
 
         Vector3 dir = path[count_max] - path[0];
 
-        dir = new Vector3(dir.y, dir.x, 0f);
+        dir = new Vector3(dir.y, -dir.x, 0f);
 
         dir.Normalize();
 

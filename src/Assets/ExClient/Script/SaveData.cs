@@ -166,14 +166,14 @@ public static class SaveData
 
 		// ranking_date_timeが初期値なら現在時刻で初期化
 		if (prevDateTime.Equals(string.Empty)) {
-			save_field.ranking_date_time = nowtime.ToString();
+			save_field.ranking_date_time = nowtime.ToString(System.Globalization.CultureInfo.InvariantCulture);
 			return;
 		}
 
 		// DateTime比較
-		DateTime prevtime = DateTime.Parse(prevDateTime);
+		DateTime prevtime = DateTime.Parse(prevDateTime, System.Globalization.CultureInfo.InvariantCulture);
 		if(nowtime.Day > prevtime.Day || nowtime.Month > prevtime.Month || nowtime.Year > prevtime.Year){
-			save_field.ranking_date_time = nowtime.ToString();
+			save_field.ranking_date_time = nowtime.ToString(System.Globalization.CultureInfo.InvariantCulture);
 			save_field.ranking_point = 0;
 		}
 	}

@@ -118,11 +118,11 @@ public static class Common{
 		v = seg2- seg1;
 		v2 = pos - seg1;
 		vRet = Vector3.Cross(v,v2);
-		if(vRet.magnitude >= 0.0f)
+		if(vRet.z >= 0.0f)
 		{
 			return 1;
 		}
-		else if(vRet.magnitude <= 0)
+		else if(vRet.z <= 0)
 		{
 			return 0;
 		}
@@ -574,7 +574,7 @@ public static class Common{
 		retclip = anim.GetClip(name);
 		if(retclip != null)
 		{
-			retclip.wrapMode = WrapMode.Loop;
+			retclip.wrapMode = mode;
 			return true;
 		}
 		return false;

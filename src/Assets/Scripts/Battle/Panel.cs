@@ -59,7 +59,7 @@ public class Panel : MonoBehaviour
 	public bool NowMoving
 	{
 		get { return m_NowMoving; }
-		set { m_NowMoving = false; }
+		set { m_NowMoving = value; }
 	}
 	
 	public ERASE_STATE EraseState

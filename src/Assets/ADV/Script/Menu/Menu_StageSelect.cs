@@ -956,7 +956,7 @@ public class Menu_StageSelect : EX2D_GUIController {
 			{
 				if( !Property.release )
 				{
-					if(DebugMenu.GetValue("STAGE_UNLOCK") <= ChapterIndex)
+					if(DebugMenu.GetValue("STAGE_UNLOCK") <= ChapterIndex-1)
 					{
 						return false;
 					}
@@ -1012,7 +1012,7 @@ public class Menu_StageSelect : EX2D_GUIController {
 			{
 				if( !Property.release )
 				{
-					if(DebugMenu.GetValue("STAGE_UNLOCK") <= ChapterIndex)
+					if(DebugMenu.GetValue("STAGE_UNLOCK") <= ChapterIndex+1)
 					{
 						return false;
 					}

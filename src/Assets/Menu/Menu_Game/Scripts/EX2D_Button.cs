@@ -45,7 +45,7 @@ public class EX2D_Button : MonoBehaviour {
 		// クラスが設定してあった場合
 		if ( MethodDelegate != null && ( MethodToInvoke == string.Empty || MethodToInvoke == null ) ) {
 			MethodDelegate ( this );	// デリゲートを通して登録した関数を呼ぶ
-		} else if ( CallBackClass != null && MethodToInvoke != null || MethodToInvoke != string.Empty ) {
+		} else if ( CallBackClass != null && MethodToInvoke != null && MethodToInvoke != string.Empty ) {
 			CallBackClass.SendMessage ( MethodToInvoke, this, SendMessageOptions.DontRequireReceiver );	// 登録したメソッド名を呼ぶ
 		}
 	}

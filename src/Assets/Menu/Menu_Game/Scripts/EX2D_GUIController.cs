@@ -138,14 +138,14 @@ public class EX2D_GUIController : MonoBehaviour {
 		} else if ( touchphase == TouchPhase.Moved ) {
 			mPrevInputPosition = touchpos;
 			OnTouchMoved();
-		} else if ( touchphase == TouchPhase.Ended ) {
+		} else if ( touchphase == TouchPhase.Ended || touchphase == TouchPhase.Canceled ) {
 			// 単純なOnButttonPressedでやりたかったけど、
 			// 下にアイテムとかあると正常に判定ができない。
 			
 			// ボタン処理
 			// ボタンが押された状態で
 			bool IsEnabled = OnTouchEnded();
-			if ( IsEnabled ) {
+			if ( IsEnabled && touchphase == TouchPhase.Ended ) {
 				// レイ生成
 				Ray ray = GUICamera.ScreenPointToRay( touchpos );
 				// インスタンス
@@ -168,7 +168,8 @@ public class EX2D_GUIController : MonoBehaviour {
 			// ボタンが押されていない状態にする
 			if( mPressedButton ) {
 				// ボタンのサイズを戻す
-				mPressedButton.gameObject.transform.localScale = new Vector3 ( 1.0f, 1.0f, 1.0f );
+				Vector3 sc = mPressedButton.gameObject.transform.localScale;
+				mPressedButton.gameObject.transform.localScale = new Vector3 ( sc.x / mPressedScale.x, sc.y / mPressedScale.y, sc.z / mPressedScale.z );
 			}
 			mPressedButton = null;
 		}

@@ -241,12 +241,14 @@ public class PlayerStatus : MonoBehaviour
 		
 		public void ReqLevelUpOpen()
 		{
+			m_LevelUpOpenCompleteFlag = false;
 			m_LevelUp.SetActive (true);
 			Common.UIOpenScale( m_LevelUp , EffectScale, gameObject , true, 0.4f ,0f ,"LevelUpOpenComlete" );
 		}
 
 		public void ReqClassChangeOpen()
 		{
+			m_ClassChangeOpenCompleteFlag = false;
 			m_ClassChange.SetActive (true);
 			Common.UIOpenScale( m_ClassChange , EffectScale, gameObject , true, 0.4f ,0f ,"ClassChangeOpenComlete" );
 

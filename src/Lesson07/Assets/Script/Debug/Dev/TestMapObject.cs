@@ -117,6 +117,9 @@ public class TestMapObject : MonoBehaviour {
 					}
 					
 					children.Add( new InnerMapObject(obj, block_data) );
+				} else {
+					// 背景が無くても枠は取っておき、後のブロックの番号をずらさない
+					children.Add( new InnerMapObject(null, block_data) );
 				}
 			} else {
 				// 一致しないデータを持っていたら、再生成を行う
@@ -231,7 +234,7 @@ public class TestMapObject : MonoBehaviour {
 		children.Clear();
 		
 		if( sky_instance!=null ) {
-			Destroy(sky_instance);
+			DestroyImmediate(sky_instance);
 		}
 		
 		// 子オブジェクトの削除
