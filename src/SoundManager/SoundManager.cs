@@ -49,9 +49,9 @@ public class SoundManager : EL_Singleton<SoundManager>
 	static SoundKeyValuePair[] m_SEs = null;
 	static SoundKeyValuePair[] m_BGMs = null;
 	static SoundKeyValuePair[] m_ENVs = null;
-	static SoundSetting[] m_BGMPreSet = null;
-	static SoundSetting[] m_SEPreSet = null;
-	static SoundSetting[] m_ENVPreSet = null;
+	static SoundSetting[] m_BGMPreSet = new SoundSetting[0];
+	static SoundSetting[] m_SEPreSet = new SoundSetting[0];
+	static SoundSetting[] m_ENVPreSet = new SoundSetting[0];
 
 	static GameObject m_BGMSource = null;
 	static GameObject m_SESource = null;
@@ -347,8 +347,7 @@ public class SoundManager : EL_Singleton<SoundManager>
 
 		if (find == false)
 		{
-			PlayBGM(str, fadeTime);
-			return true;
+			return PlayBGM(str, fadeTime);
 		}
 
 		return m_Object[buf].Fade2BGM(str, clip, fadeTime, volume);
@@ -414,6 +413,11 @@ public class SoundManager : EL_Singleton<SoundManager>
 		if (enable == false)
 		{
 			return false;
+		}
+
+		if (str == string.Empty)
+		{
+			str = m_LastBGMName;
 		}
 
 		if (!CheckPlay(str))
@@ -506,8 +510,7 @@ public class SoundManager : EL_Singleton<SoundManager>
 
 		if (find == false)
 		{
-			PlayENV(str, fadeTime);
-			return true;
+			return PlayENV(str, fadeTime);
 		}
 
 		return m_Object[buf].Fade2ENV(str, clip, fadeTime, volume);
@@ -589,7 +592,7 @@ public class SoundManager : EL_Singleton<SoundManager>
 
 			if (work.IsSoundName(str))
 			{
-				work.Stop(SOUND_KIND.ENV, 0.0f);
+				work.Stop(SOUND_KIND.ENV, fadeTime);
 			}
 		}
 	}
@@ -608,7 +611,6 @@ public class SoundManager : EL_Singleton<SoundManager>
 		if (str == string.Empty)
 		{
 			str = m_LastENVName;
-			m_LastENVName = string.Empty;
 		}
 
 		for (int i = 0; i < m_Object.Length; i++)
@@ -755,6 +757,7 @@ public class SoundManager : EL_Singleton<SoundManager>
 	public static bool SetPitch(string str, float pitch)
 	{
 		SoundObject work = null;
+		bool find = false;
 
 		for (int i = 0; i < m_Object.Length; i++)
 		{
@@ -768,10 +771,11 @@ public class SoundManager : EL_Singleton<SoundManager>
 			if (work.IsSoundName(str))
 			{
 				work.SetPitch(pitch);
+				find = true;
 			}
 		}
 
-		return false;
+		return find;
 	}
 
 	public static bool PauseSE(int handle, bool pause)
@@ -928,6 +932,8 @@ public class SoundManager : EL_Singleton<SoundManager>
 	{
 		AudioClip audioClip = null;
 		bool find = false;
+		// 再生はフォルダの付かない名前で探すので、キーはその名前
+		string key = str.Substring(str.IndexOf('/') + 1);
 
 		if (buff != null)
 		{
@@ -938,9 +944,14 @@ public class SoundManager : EL_Singleton<SoundManager>
 					continue;
 				}
 
-				if ((buff[i].Key == str))
+				if ((buff[i].Key == key))
 				{
-					return true;
+					// 解放済みなら読み直す
+					if (buff[i].Sound == null)
+					{
+						buff[i].Sound = (AudioClip)Resources.Load("Sound/" + str, typeof(AudioClip));
+					}
+					return (buff[i].Sound != null);
 				}
 			}
 		}
@@ -951,13 +962,19 @@ public class SoundManager : EL_Singleton<SoundManager>
 			return false;
 		}
 
+		// 空きが無ければ一つ広げる
+		if (System.Array.IndexOf(buff, null) < 0)
+		{
+			System.Array.Resize(ref buff, buff.Length + 1);
+		}
+
 		for (int i = 0; i < buff.Length; i++)
 		{
 			if (buff[i] == null)
 			{
 				find = true;
 				buff[i] = new SoundSetting();
-				buff[i].Key = str;
+				buff[i].Key = key;
 				buff[i].Sound = audioClip;
 				break;
 			}
@@ -1011,7 +1028,7 @@ public class SoundManager : EL_Singleton<SoundManager>
 					continue;
 				}
 
-				if ((buff[i].Key == str))
+				if ((buff[i].Key == str.Substring(str.IndexOf('/') + 1)))
 				{
 					buff[i].Sound = null;
 					return true;

@@ -28,6 +28,7 @@ public class SoundObject
 	float m_PlayTime;
 	float m_TimeLength;
 	AudioClip m_Fade2Clip;
+	float m_Fade2Volume;
 
 	string m_Key;
 
@@ -52,6 +53,7 @@ public class SoundObject
 		m_PlayTime = 0.0f;
 		m_TimeLength = 0.0f;
 		m_Fade2Clip = null;
+		m_Fade2Volume = 0.0f;
 		m_Key = string.Empty;
 	}
 
@@ -226,7 +228,7 @@ public class SoundObject
 
 			m_TimeLength = clip.length;
 			
-			m_AudioSource.PlayOneShot(clip,m_Volume);
+			m_AudioSource.PlayOneShot(clip,1.0f);
 		}
 		else
 		{
@@ -345,7 +347,8 @@ public class SoundObject
 		m_FadeTime = fadeTime;
 		m_FadeTimeMax = m_FadeTime;
 
-		m_VolumeMax = volume;
+		m_VolumeMax = m_Volume;
+		m_Fade2Volume = volume;
 
 		m_Fade2Clip = clip;
 
@@ -387,13 +390,16 @@ public class SoundObject
 		if (m_State == STATE.FADE2_OUT)
 		{
 			m_Fade2Clip = clip;
+			m_Fade2Volume = volume;
+			m_Key = str;
 
 			return true;
 		}
 
 		m_FadeTime = fadeTime;
 		m_FadeTimeMax = m_FadeTime;
-		m_VolumeMax = volume;
+		m_VolumeMax = m_Volume;
+		m_Fade2Volume = volume;
 		m_Fade2Clip = clip;
 
 		m_Key = str;
@@ -444,6 +450,11 @@ public class SoundObject
 
 	void ExecFadeIn()
 	{
+		if (m_OneShotFlag)
+		{
+			m_PlayTime += Time.deltaTime;
+		}
+
 		if (CheckSound())
 		{
 			return;
@@ -532,7 +543,7 @@ public class SoundObject
 
 		if (m_FadeTime <= 0.0f)
 		{
-			if (!Play(m_SoundKind, m_Key, m_Fade2Clip, m_FadeTimeMax, m_VolumeMax, true))
+			if (!Play(m_SoundKind, m_Key, m_Fade2Clip, m_FadeTimeMax, m_Fade2Volume, true))
 			{
 				Release();
 			}

@@ -108,6 +108,33 @@ public class HeaderMenuTests : IDisposable
 		Assert.Equal(new[] { "AppHelper.setScreenLockMode(false)", "AppHelper.setScreenLockMode(true)" }, AndroidDevice.Calls);
 	}
 
+	// The sounds under the toggles: a sound loaded by name plays by that name, also with every slot taken, after a
+	// release and a reload, and where its kind has no entries; a pause with the default name keeps the name, so the
+	// toggles stop and restart that sound; the music pauses by its default name.
+	[Fact]
+	public void Option_LoadedSoundsPlayByName_DefaultNamePauseFollowsToggles()
+	{
+		OpenFromHeader("Config");
+		Assert.True(SoundManager.LoadSE("CHIME"));
+		Assert.NotEqual(0, SoundManager.PlaySE("CHIME"));
+		TestGame.Run("wait 2");
+		SoundManager.ReleaseSE("CHIME");
+		Assert.Equal(0, SoundManager.PlaySE("CHIME"));
+		Assert.True(SoundManager.LoadSE("CHIME"));
+		Assert.NotEqual(0, SoundManager.PlaySE("CHIME"));
+
+		Assert.True(SoundManager.LoadENV("RAIN"));
+		Assert.True(SoundManager.PlayENV("RAIN"));
+		SoundManager.PauseENV("", true);
+		TestGame.Run("tap BGM_OFF_GREY");
+		Assert.False(SoundManager.CheckPlay("RAIN"));
+		TestGame.Run("tap BGM_ON_GREY");
+		Assert.True(SoundManager.CheckPlay("RAIN"));
+
+		Assert.True(SoundManager.PauseBGM("", true));
+		Assert.True(SoundManager.PauseBGM("", false));
+	}
+
 	// The help page on show.
 	static int Page()
 	{
