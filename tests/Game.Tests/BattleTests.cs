@@ -1,4 +1,4 @@
-// Issue 8: the battle around the puzzle, stage 1-1 (two slimes) started from stage select.
+// The battle around the puzzle, stage 1-1 (two slimes) started from stage select.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -15,7 +15,7 @@ public class BattleTests
 		return TestGame.Run("touch 0 0", "wait 4");
 	}
 
-	// Job 1: erased panels fill the player's gauge, the player hits the enemy (damage shown, HP bar), the enemy's gauge
+	// Erased panels fill the player's gauge, the player hits the enemy (damage shown, HP bar), the enemy's gauge
 	// fills and it strikes back; a kill gives its exp and the player runs to the next one ("2 / 2").
 	[Fact]
 	public void Battle_PanelsPowerAttacks_EnemyStrikesBack_KillRunsOn()
@@ -38,7 +38,7 @@ public class BattleTests
 		Assert.Equal("2 / 2", Play.Game.BattleCountText.text);
 	}
 
-	// Job 2: a fire SP panel makes the magic attack (x3), a cure SP panel heals.
+	// A fire SP panel makes the magic attack (x3), a cure SP panel heals.
 	[Fact]
 	public void SPPanels_FireHitsHard_CureHeals()
 	{
@@ -59,7 +59,7 @@ public class BattleTests
 		Assert.True(Player.CurrentHP > hurt);
 	}
 
-	// Job 3: the last kill -> "Stage Clear" -> records -> Menu_Result; stage 1-2 opens.
+	// The last kill -> "Stage Clear" -> records -> Menu_Result; stage 1-2 opens.
 	[Fact]
 	public void StageClear_LastKill_WritesRecordsAndShowsResult()
 	{
@@ -77,7 +77,7 @@ public class BattleTests
 		Assert.True(result.WinObject.activeSelf);
 	}
 
-	// Job 4: HP 0 -> the red frame came first, the board falls away -> "Lose" -> Menu_Result.
+	// HP 0 -> the red frame came first, the board falls away -> "Lose" -> Menu_Result.
 	[Fact]
 	public void GameOver_HPZero_BoardFallsThenLoseResult()
 	{
@@ -96,7 +96,7 @@ public class BattleTests
 		Assert.False(SaveData.save_field.stage_clear[0, 0]);
 	}
 
-	// Job 5: PauseBtn or the back key opens the pause popup ("1 / 2") and freezes everything; its back button resumes.
+	// PauseBtn or the back key opens the pause popup ("1 / 2") and freezes everything; its back button resumes.
 	[Fact]
 	public void Pause_FreezesPlay_BackResumes()
 	{
@@ -128,7 +128,7 @@ public class BattleTests
 		Assert.Equal(0, Common.PointLineSide(new Vector3(0f, -1f, 0f), Vector3.zero, Vector3.right));
 	}
 
-	// Job 6: the editor's map preview lays out a MapData's blocks, roads, enemies and sky, then clears it.
+	// The editor's map preview lays out a MapData's blocks, roads, enemies and sky, then clears it.
 	[Fact]
 	public void MapPreview_LaysOutTheMap()
 	{

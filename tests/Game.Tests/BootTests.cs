@@ -1,4 +1,4 @@
-// Issue 4: the start. Boot to stage select; progress kept across a quit and a new launch.
+// The start. Boot to stage select; progress kept across a quit and a new launch.
 using System.IO;
 using UnityEngine;
 using Xunit;

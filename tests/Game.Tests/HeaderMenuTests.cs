@@ -1,4 +1,4 @@
-// Issue 6: the header's slide-out menu from stage select: Option, Help, Shop (billing answers unpaid), Friend and
+// The header's slide-out menu from stage select: Option, Help, Shop (billing answers unpaid), Friend and
 // invites, More games; each menu's back returns to stage select.
 using System;
 using System.IO;
@@ -41,7 +41,7 @@ public class HeaderMenuTests : IDisposable
 		return AndroidDevice.Calls.Count(c => c == call);
 	}
 
-	// Job 1: the toggles take effect at once, show the chosen side, are saved on pause; back returns.
+	// The toggles take effect at once, show the chosen side, are saved on pause; back returns.
 	[Fact]
 	public void Option_TogglesApplyAtOnce_SavedOnPause_BackReturns()
 	{
@@ -142,7 +142,7 @@ public class HeaderMenuTests : IDisposable
 		return Array.FindIndex(help.HelpList, p => p.gameObject.activeSelf);
 	}
 
-	// Job 2: arrows and a swipe page through the pages, wrapping both ways; back returns.
+	// Arrows and a swipe page through the pages, wrapping both ways; back returns.
 	[Fact]
 	public void Help_ArrowsAndSwipePage_Wrapping_BackReturns()
 	{
@@ -165,7 +165,7 @@ public class HeaderMenuTests : IDisposable
 		Assert.False(TestGame.IsOpen("Menu_Help"));
 	}
 
-	// Job 3 and the harmless mistake: every buy asks the billing, which answers unpaid: nothing changes.
+	// Every buy asks the billing, which answers unpaid: nothing changes.
 	[Fact]
 	public void Shop_BuyUnpaid_AsksBilling_NothingChanges()
 	{
@@ -231,7 +231,7 @@ public class HeaderMenuTests : IDisposable
 		return Find("Menu_Friend/Background/TextRemainNumber").GetComponent<exSpriteFont>().text;
 	}
 
-	// Job 4 and the harmless mistake: invite; the friend's ID gives one drink and the reward popup; a second ID
+	// Invite; the friend's ID gives one drink and the reward popup; a second ID
 	// is refused with a dialog and asks the device nothing.
 	[Fact]
 	public void Friend_InviteAndFriendsId_OnceOnly()
@@ -293,7 +293,7 @@ public class HeaderMenuTests : IDisposable
 		Assert.Equal(0, GameManager.GetLastInviteCount());
 	}
 
-	// Job 5: More games asks the device for the developer's site; stage select stays.
+	// More games asks the device for the developer's site; stage select stays.
 	[Fact]
 	public void MoreGames_OpensDevelopersSite()
 	{

@@ -1,4 +1,4 @@
-// Issue 7: the puzzle. A stage started from stage select; boards arranged with the game's own Panel.Initialize where a
+// The puzzle. A stage started from stage select; boards arranged with the game's own Panel.Initialize where a
 // rule needs known colours; swipes and taps through the host's commands.
 using System.Collections.Generic;
 using System.Linq;
@@ -138,7 +138,7 @@ public static class Play
 
 public class PuzzleTests
 {
-	// Job 1: a stage start builds 7x7 panels, the blank at 3,3, no three in a line.
+	// A stage start builds 7x7 panels, the blank at 3,3, no three in a line.
 	[Fact]
 	public void StageStart_BuildsBoardWithBlankInTheMiddle()
 	{
@@ -150,7 +150,7 @@ public class PuzzleTests
 		Assert.Contains("3 | ", TestGame.Run("show"));
 	}
 
-	// Job 1, the tutorial's branch: a new player's first stage gets the fixed board.
+	// The tutorial's branch: a new player's first stage gets the fixed board.
 	[Fact]
 	public void FirstStage_NewPlayer_GetsTheTutorialBoard()
 	{
@@ -172,7 +172,7 @@ public class PuzzleTests
 		}
 	}
 
-	// Job 1 at a second stage: after a game over (every panel fell away) the retry plays on a new board, reserve 20.
+	// At a second stage: after a game over (every panel fell away) the retry plays on a new board, reserve 20.
 	[Fact]
 	public void Retry_AfterGameOver_BuildsANewBoard()
 	{
@@ -187,7 +187,7 @@ public class PuzzleTests
 		Assert.Equal("slid 3,4 to 3,3", TestGame.Run("swipe 3 4 down").Trim().Split('\n').Last());
 	}
 
-	// Job 2: a slide moves every panel between the finger and the blank one cell toward it; SE PUZZLE_SLIDE.
+	// A slide moves every panel between the finger and the blank one cell toward it; SE PUZZLE_SLIDE.
 	[Fact]
 	public void Swipe_TowardTheBlank_SlidesTheLine()
 	{
@@ -199,7 +199,7 @@ public class PuzzleTests
 		Assert.Equal("_ H T H F T F", string.Join(" ", Play.Rows().Select(r => r.Split(' ')[3])));
 	}
 
-	// The harmless mistake: toward no blank, or dragging the blank itself, nothing moves.
+	// Toward no blank, or dragging the blank itself, nothing moves.
 	[Fact]
 	public void Swipe_TowardNoBlank_MovesNothing()
 	{
@@ -254,7 +254,7 @@ public class PuzzleTests
 		return string.Join(" ", rows.Select(r => r.Split(' ')[x]));
 	}
 
-	// Job 5: an erase within 2 s of the last is a chain (bonus 1.1, "1 chain" popup); the best chain is kept.
+	// An erase within 2 s of the last is a chain (bonus 1.1, "1 chain" popup); the best chain is kept.
 	[Fact]
 	public void Chain_WithinTwoSeconds_RaisesCountAndBonus()
 	{
@@ -300,7 +300,7 @@ public class PuzzleTests
 		Assert.Equal(3f / 20f, Play.Battle.IceAttackGauge.GetValue(), 3);
 	}
 
-	// Job 4, SP panels: with the gauges over their limits the refills come as Thunder, Fire, Ice, Cure SP, in that order.
+	// SP panels: with the gauges over their limits the refills come as Thunder, Fire, Ice, Cure SP, in that order.
 	[Fact]
 	public void Refill_GaugesOverLimit_GivesSPPanelsInOrder()
 	{
@@ -315,7 +315,7 @@ public class PuzzleTests
 		Assert.False(Play.Battle.CureAttackGauge.IsOverLimit());
 	}
 
-	// Job 6: a tap on an SP panel erases it and queues its attack.
+	// A tap on an SP panel erases it and queues its attack.
 	[Fact]
 	public void Touch_SPPanel_QueuesItsAttack()
 	{

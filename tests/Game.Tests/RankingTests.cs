@@ -1,4 +1,4 @@
-// Issue 11: the ranking board (daily, weekly) and sending the ranking points, against the stand-in ranking server.
+// The ranking board (daily, weekly) and sending the ranking points, against the stand-in ranking server.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -103,7 +103,7 @@ public class RankingTests : IDisposable
 		return TestGame.Run("tap AreaPanel0", "wait 1", "answer " + name, "tap RankingButton") + AwaitServer();
 	}
 
-	// Job 1: the header menu's Ranking opens the board with the daily list (medals for 1-3, numbers after, name, points,
+	// The header menu's Ranking opens the board with the daily list (medals for 1-3, numbers after, name, points,
 	// level) and the player's own row; the weekly tab asks again; back returns to stage select.
 	[Fact]
 	public void Board_ShowsDailyListAndOwnRow_WeeklyTabAsksAgain()
@@ -134,7 +134,7 @@ public class RankingTests : IDisposable
 		Assert.Contains("[open Menu_StageSelect]", log);
 	}
 
-	// Job 2: with no name yet, stage select's RankingButton opens the name dialog; the name typed there goes with the
+	// With no name yet, stage select's RankingButton opens the name dialog; the name typed there goes with the
 	// points; the game keeps the name the server returns, the points go to 0 and the board shows the player.
 	[Fact]
 	public void Send_FromStageSelect_NewName_StoresNameClearsPoints_BoardShowsPlayer()
@@ -154,7 +154,7 @@ public class RankingTests : IDisposable
 		Assert.Equal("medal2|Alice|150 pt|Lv.1", Own());
 	}
 
-	// Job 2 from the result screen: a won stage gives ranking points; with a name already, RankingButton sends them
+	// From the result screen: a won stage gives ranking points; with a name already, RankingButton sends them
 	// without a dialog (sendData) and the server adds them to the player's; with none left the button does nothing.
 	[Fact]
 	public void Send_FromResult_WithName_AddsPoints()
@@ -225,7 +225,7 @@ public class RankingTests : IDisposable
 		Assert.True(Board.ScrollBarObject.activeSelf);
 	}
 
-	// Job 3: the server not answering: sending shows the network error and keeps the points (and no name);
+	// The server not answering: sending shows the network error and keeps the points (and no name);
 	// the board shows the same message and no rows.
 	[Fact]
 	public void ServerDown_SendAndBoard_ShowNetworkError_KeepPoints()
@@ -247,7 +247,7 @@ public class RankingTests : IDisposable
 		Assert.Empty(Rows());
 	}
 
-	// Job 4: at start-up the points of an earlier day are reset; today's are kept; a first start dates them.
+	// At start-up the points of an earlier day are reset; today's are kept; a first start dates them.
 	[Fact]
 	public void DailyReset_AtStartUp_ClearsOnlyAnEarlierDaysPoints()
 	{

@@ -1,4 +1,4 @@
-// Issue 9: the result screen after a stage, and the level up, class change, chapter unlock and all clear it chains;
+// The result screen after a stage, and the level up, class change, chapter unlock and all clear it chains;
 // then the save and the Next / Exit / back buttons. Stages are played from stage select; a win comes from thunder SP
 // panels tapped on the board, a loss from one blow worth the player's HP.
 using System.Collections.Generic;
@@ -103,7 +103,7 @@ public class ResultTests
 		return Enumerable.Range(1, 3).Count(k => panel.FindChild("StarOff" + k + "/StarOn").gameObject.activeSelf) == n;
 	}
 
-	// Job 1: a stage played with slides to a win shows win, the time, the score, three stars for a time within the last
+	// A stage played with slides to a win shows win, the time, the score, three stars for a time within the last
 	// star time, the best combo, the ranking points and NEW on the new best time, score and combo; the model takes the win pose.
 	[Fact]
 	public void Win_ShowsTimeScoreStarsRecordsAndWinPose()
@@ -127,7 +127,7 @@ public class ResultTests
 		Assert.Equal("Next Stage", r.ButtonText.text);
 	}
 
-	// Job 1, a loss: lose, no clear rank, the retry button; the model takes the lose pose.
+	// A loss: lose, no clear rank, the retry button; the model takes the lose pose.
 	[Fact]
 	public void Lose_ShowsLoseAndLosePose()
 	{
@@ -142,7 +142,7 @@ public class ResultTests
 		Assert.False(Save.stage_clear[0, 0]);
 	}
 
-	// Job 1's branches: a slower time than the last star time gives two stars and less ranking points; no record beaten, no NEW badge.
+	// A slower time than the last star time gives two stars and less ranking points; no record beaten, no NEW badge.
 	[Fact]
 	public void SlowWin_NoRecordBeaten_TwoStarsNoBadges()
 	{
@@ -162,7 +162,7 @@ public class ResultTests
 		Assert.Equal(22, Save.ranking_point);	// the two slimes' 20 exp x 1.1 for two stars (x 1.2 for three)
 	}
 
-	// Job 2: the score goes to exp; crossing next_lv opens the level-up popup (Lv, ATK, HP before and after) with
+	// The score goes to exp; crossing next_lv opens the level-up popup (Lv, ATK, HP before and after) with
 	// SE LEVEL_UP; OK closes it; the new level is saved and kept on the next launch.
 	[Fact]
 	public void LevelUp_PopupShowsBeforeAndAfter_LevelKept()
@@ -185,7 +185,7 @@ public class ResultTests
 		Assert.Equal(49 + score - 50, Save.exp);
 	}
 
-	// Job 2's branches: exp short of next_lv gives no popup; exp past two levels gives one popup from the old level to the new.
+	// Exp short of next_lv gives no popup; exp past two levels gives one popup from the old level to the new.
 	[Fact]
 	public void LevelUp_NoneWhenShort_SeveralLevelsInOnePopup()
 	{
@@ -204,7 +204,7 @@ public class ResultTests
 		Assert.Equal(2, Save.level);
 	}
 
-	// Job 3: a level crossing a class bound (Lv 20 -> 21, 0-based 20) opens the class change popup naming the new class
+	// A level crossing a class bound (Lv 20 -> 21, 0-based 20) opens the class change popup naming the new class
 	// after the level-up one, with the effect; the model is rebuilt. The win pose comes first.
 	[Fact]
 	public void ClassChange_NamesNewClass_RebuildsModel()
@@ -226,7 +226,7 @@ public class ResultTests
 		Assert.Equal(1, EL_Singleton<BattleController>.GetInstance().GetPlayerRank(Save.level));
 	}
 
-	// Job 3's branch: the second bound (0-based 50) names the third class.
+	// The second bound (0-based 50) names the third class.
 	[Fact]
 	public void ClassChange_SecondBound_NamesThirdClass()
 	{
@@ -239,7 +239,7 @@ public class ResultTests
 			.GetComponent<Popup_ClassChangeDialog>().MessageTextCheck.text);
 	}
 
-	// Job 4: clearing a chapter's last stage unlocks the next chapter with its popup; the first time the review page
+	// Clearing a chapter's last stage unlocks the next chapter with its popup; the first time the review page
 	// opens (review_flag) and the Android side answers with one drink.
 	[Fact]
 	public void ChapterUnlock_PopupThenReviewOnce()
@@ -263,7 +263,7 @@ public class ResultTests
 		Assert.Equal(1, Save.stone_num);
 	}
 
-	// Job 4's branches: a later unlock opens the popup without the review; a chapter already open gives no popup.
+	// A later unlock opens the popup without the review; a chapter already open gives no popup.
 	[Fact]
 	public void ChapterUnlock_LaterNoReview_OpenChapterNoPopup()
 	{
@@ -280,7 +280,7 @@ public class ResultTests
 		Assert.False(Save.review_flag);
 	}
 
-	// Job 5: winning chapter 5 stage 10 opens the all-clear popup once (completeFlag); Next then goes to stage select.
+	// Winning chapter 5 stage 10 opens the all-clear popup once (completeFlag); Next then goes to stage select.
 	[Fact]
 	public void AllClear_PopupOnce()
 	{
@@ -295,7 +295,7 @@ public class ResultTests
 		Assert.Empty(Settle());
 	}
 
-	// Job 5's branch: a loss on chapter 5 stage 10 is no all clear.
+	// A loss on chapter 5 stage 10 is no all clear.
 	[Fact]
 	public void AllClear_NotOnLoss()
 	{
@@ -305,7 +305,7 @@ public class ResultTests
 		Assert.False(Save.completeFlag);
 	}
 
-	// Job 6: Next after a win that opened the next stage starts it for one point.
+	// Next after a win that opened the next stage starts it for one point.
 	[Fact]
 	public void Next_AfterWinWithNewStage_StartsIt()
 	{
@@ -321,7 +321,7 @@ public class ResultTests
 		Assert.Contains("stage 1-2: MAIN_PUZZLE", TestGame.Run("show"));
 	}
 
-	// Job 6: Next after a win whose next stage was already open goes to stage select (no point); after a loss it retries.
+	// Next after a win whose next stage was already open goes to stage select (no point); after a loss it retries.
 	[Fact]
 	public void Next_WinOnLastOpenToStageSelect_LossRetries()
 	{
@@ -342,7 +342,7 @@ public class ResultTests
 		Assert.Contains("stage 1-1: MAIN_PUZZLE", TestGame.Run("show"));
 	}
 
-	// Job 6: ExitButton goes to stage select, which shows the new stars and the newly opened stage; so does the back key.
+	// ExitButton goes to stage select, which shows the new stars and the newly opened stage; so does the back key.
 	[Fact]
 	public void ExitAndBack_ToStageSelect_ShowsStarsAndOpenedStage()
 	{
@@ -364,7 +364,7 @@ public class ResultTests
 		Assert.True(StarsOn(0, 0));
 	}
 
-	// Job 6, no points: Next offers the free drink once, then "use a drink?" (Yes fills the points), then Next plays.
+	// No points: Next offers the free drink once, then "use a drink?" (Yes fills the points), then Next plays.
 	[Fact]
 	public void Next_NoPoints_FreeDrinkThenUseDrink()
 	{
@@ -385,7 +385,7 @@ public class ResultTests
 		Assert.Equal(4, Save.command_point);
 	}
 
-	// The harmless mistake: Next with no points and no drinks offers the shop; No changes nothing, Yes opens Menu_Shop.
+	// Next with no points and no drinks offers the shop; No changes nothing, Yes opens Menu_Shop.
 	[Fact]
 	public void Next_NoPointsNoDrinks_OffersShop()
 	{

@@ -1,4 +1,4 @@
-// Issue 5: stage select. Chapter and stage choice, the score view, GO, command points and their recovery, drinks,
+// Stage select. Chapter and stage choice, the score view, GO, command points and their recovery, drinks,
 // the zero-point offers and the login bonus. Time passes through the host's "later" (the saved times go back).
 using System;
 using System.IO;
@@ -61,7 +61,7 @@ public class StageSelectTests : IDisposable
 		Save.stage_high_combo[0, 0] = 7;
 	}
 
-	// Job 1: arrows change chapter and page the stages; an open stage shows its score view; CancelButton goes back.
+	// Arrows change chapter and page the stages; an open stage shows its score view; CancelButton goes back.
 	[Fact]
 	public void ChapterAndStage_ArrowsPagesScoreViewCancel()
 	{
@@ -184,7 +184,7 @@ public class StageSelectTests : IDisposable
 		Assert.True(TestGame.IsOpen("Menu_StageSelect"));
 	}
 
-	// Job 2: GO spends a point, fades out and opens Menu_Game with the chosen chapter and stage saved.
+	// GO spends a point, fades out and opens Menu_Game with the chosen chapter and stage saved.
 	[Fact]
 	public void Go_SpendsPointAndOpensGameWithTheStage()
 	{
@@ -198,7 +198,7 @@ public class StageSelectTests : IDisposable
 		Assert.Equal(5, Save.stage_no);
 	}
 
-	// Job 3: one point back every 7 minutes up to 5; the header shows the points, the time to the next one, the drinks.
+	// One point back every 7 minutes up to 5; the header shows the points, the time to the next one, the drinks.
 	[Fact]
 	public void CommandPoints_OneBackEvery7Minutes_HeaderShowsThem()
 	{
@@ -262,7 +262,7 @@ public class StageSelectTests : IDisposable
 		Assert.False(TestGame.IsOpen("Menu_Game"));
 	}
 
-	// The harmless mistake: GO with no points and no drinks, "buy?" declined: nothing changes, no game, no shop.
+	// GO with no points and no drinks, "buy?" declined: nothing changes, no game, no shop.
 	[Fact]
 	public void ZeroPoints_NoDrinks_DeclineBuy_NothingChanges()
 	{
@@ -293,7 +293,7 @@ public class StageSelectTests : IDisposable
 		Assert.Equal(1, Save.stone_num);
 	}
 
-	// Job 4: the header's item button with drinks and points < 5: Yes takes a drink and fills the points to 5.
+	// The header's item button with drinks and points < 5: Yes takes a drink and fills the points to 5.
 	[Fact]
 	public void ItemButton_YesDrinksAndFillsPoints()
 	{
@@ -335,7 +335,7 @@ public class StageSelectTests : IDisposable
 		TestGame.Start(prefs);
 	}
 
-	// Job 5: on a new day the counter moves on; stage select claims day 2: a drink, the card with two stamps, "got 1".
+	// On a new day the counter moves on; stage select claims day 2: a drink, the card with two stamps, "got 1".
 	[Fact]
 	public void LoginBonus_NextDay_StampAndDrink()
 	{

@@ -1,4 +1,4 @@
-// Issue 10: the tutorial on a new player's first stage, played with the host's plain commands.
+// The tutorial on a new player's first stage, played with the host's plain commands.
 using System.IO;
 using System.Linq;
 using UnityEngine;
