@@ -567,7 +567,7 @@ public class Menu_Result : EX2D_GUIController
         ChapterText.text = EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.CHAPTER) + string.Empty + (index + 1);
         if (SaveData.save_field.chapter_unlock[index] == true)
 		{
-			StageName.text	= EL_Singleton<GUIManager>.GetInstance().GetMessage((Message.Common_msg)(50+index)) + "-" + (StageIndex+1);
+			StageName.text	= EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.CHAPTER_NAME_00 + index) + "-" + (StageIndex+1);
 		}
 		else
 		{
