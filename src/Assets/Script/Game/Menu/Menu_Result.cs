@@ -537,7 +537,7 @@ public class Menu_Result : EX2D_GUIController
 			return;
 		}
 
-		if (SaveData.GetDrink() > 0 && SaveData.GetCommandPoint() < 5)
+		if (SaveData.GetDrink() > 0 && SaveData.GetCommandPoint() < SaveData.CommandPointMax)
 		{
 			GUIManager.ReqCmnDialog("Select", EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.DIA_DRINK),
 															  EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.DIA_DRINK_MSG),
@@ -868,7 +868,7 @@ public class Menu_Result : EX2D_GUIController
 		selectIndex	= EL_Singleton<GUIManager>.GetInstance().GetDialogSelect();
 		if (selectIndex <= 0)
 		{
-			SaveData.AddDrink(-1, 99);
+			SaveData.AddDrink(-1, SaveData.MaxDrink);
 			SaveData.AddCommandPoint(5);
 			SoundManager.PlaySE("HP_RECOVERY", -1f, 0f, false);
 		}
@@ -917,7 +917,7 @@ public class Menu_Result : EX2D_GUIController
 			return;
 		}
 		SaveData.save_field.drinkrewardFlag	= true;
-		SaveData.AddDrink(1, 99);
+		SaveData.AddDrink(1, SaveData.MaxDrink);
 		LocalState		= STATE.GAME_START;
 	}
 	
