@@ -295,7 +295,7 @@ public class Menu_Shop : EX2D_GUIController {
 				GameManager.SetForce(false);
 
 				// 栄養ドリンク減らす
-				SaveData.AddDrink(-1, 99);
+				SaveData.AddDrink(-1, SaveData.MaxDrink);
 
 				// コマンドポイント回復
 				SaveData.AddCommandPoint(5);
@@ -322,7 +322,7 @@ public class Menu_Shop : EX2D_GUIController {
 		}
 
 		// レベル最大時は処理しない
-		if (SaveData.GetDrink() > 0 && SaveData.GetCommandPoint() < 5) {
+		if (SaveData.GetDrink() > 0 && SaveData.GetCommandPoint() < SaveData.CommandPointMax) {
 			GUIManager.ReqCmnDialog("Select", EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.DIA_DRINK), EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.DIA_DRINK_MSG), EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.USE), EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.NON_USE));
 			UseDrinkFlag = true;
 		}
