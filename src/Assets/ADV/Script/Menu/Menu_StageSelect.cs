@@ -726,8 +726,8 @@ public class Menu_StageSelect : EX2D_GUIController {
 
 		if (SaveData.save_field.chapter_unlock[index] == true)
 		{
-			ChapterName.text += "\n" + EL_Singleton<GUIManager>.GetInstance().GetMessage((Message.Common_msg)(Message.Common_msg.CHAPTER_NAME_00 + index));
-			ChapterAccountText.text	= EL_Singleton<GUIManager>.GetInstance().GetMessage((Message.Common_msg)(Message.Common_msg.ACCOUNT_CHAPTER_00 + index));
+			ChapterName.text += "\n" + EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.CHAPTER_NAME_00 + index);
+			ChapterAccountText.text	= EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.ACCOUNT_CHAPTER_00 + index);
 		}
 		else
 		{
@@ -735,8 +735,8 @@ public class Menu_StageSelect : EX2D_GUIController {
 			{
 				if(DebugMenu.GetValue("STAGE_UNLOCK") > index)
 				{
-					ChapterName.text += "\n" + EL_Singleton<GUIManager>.GetInstance().GetMessage((Message.Common_msg)(Message.Common_msg.CHAPTER_NAME_00 + index));
-					ChapterAccountText.text	= EL_Singleton<GUIManager>.GetInstance().GetMessage((Message.Common_msg)(Message.Common_msg.ACCOUNT_CHAPTER_00 + index));
+					ChapterName.text += "\n" + EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.CHAPTER_NAME_00 + index);
+					ChapterAccountText.text	= EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.ACCOUNT_CHAPTER_00 + index);
 				}
 				else
 				{
@@ -759,8 +759,8 @@ public class Menu_StageSelect : EX2D_GUIController {
 		
 		if (SaveData.save_field.chapter_unlock[index] == true)
 		{
-			ChapterName.text += "\n" + EL_Singleton<GUIManager>.GetInstance().GetMessage((Message.Common_msg)(Message.Common_msg.CHAPTER_NAME_00 + index)) + "-" + (stage + 1);
-			ChapterAccountText.text	= EL_Singleton<GUIManager>.GetInstance().GetMessage((Message.Common_msg)(Message.Common_msg.ACCOUNT_CHAPTER_00 + index));
+			ChapterName.text += "\n" + EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.CHAPTER_NAME_00 + index) + "-" + (stage + 1);
+			ChapterAccountText.text	= EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.ACCOUNT_CHAPTER_00 + index);
 		}
 		else
 		{
@@ -768,8 +768,8 @@ public class Menu_StageSelect : EX2D_GUIController {
 			{
 				if(DebugMenu.GetValue("STAGE_UNLOCK") > index)
 				{
-					ChapterName.text += "\n" + EL_Singleton<GUIManager>.GetInstance().GetMessage((Message.Common_msg)(Message.Common_msg.CHAPTER_NAME_00 + index)) + "-" + (stage + 1);
-					ChapterAccountText.text	= EL_Singleton<GUIManager>.GetInstance().GetMessage((Message.Common_msg)(Message.Common_msg.ACCOUNT_CHAPTER_00 + index));
+					ChapterName.text += "\n" + EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.CHAPTER_NAME_00 + index) + "-" + (stage + 1);
+					ChapterAccountText.text	= EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.ACCOUNT_CHAPTER_00 + index);
 				}
 				else
 				{
