@@ -663,7 +663,7 @@ public class Menu_StageSelect : EX2D_GUIController {
             return;
         }
 
-		if ( SaveData.GetDrink() > 0 && SaveData.GetCommandPoint() < 5 ) {
+		if ( SaveData.GetDrink() > 0 && SaveData.GetCommandPoint() < SaveData.CommandPointMax ) {
 			GUIManager.ReqCmnDialog(	"Select",
 										EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.DIA_DRINK),
 										EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.DIA_DRINK_MSG),
@@ -1434,7 +1434,7 @@ public class Menu_StageSelect : EX2D_GUIController {
 					id = day;
 				}
 			}
-			if ( ( 8 > id ) && ( 0 <= id ) && ( !SaveData.save_field.login_bonus_flag[id] ))
+			if ( ( LoginController.BONUS_COUNT_LIMIT > id ) && ( 0 <= id ) && ( !SaveData.save_field.login_bonus_flag[id] ))
 			{
 				m_State = STATE.LOGIN_BONUS_00;
 			}
