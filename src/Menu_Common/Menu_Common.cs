@@ -439,7 +439,7 @@ public class Menu_Common : EX2D_GUIController
 	/// </summary>
 	private void UpdateStatus()
 	{
-		HitPointText.text	= EL_Singleton<GUIManager>.GetInstance().GetMessage( Message.Common_msg.STATUS_CP ) + " " + SaveData.GetCommandPoint() + "/" + 5;	//ＣＰ
+		HitPointText.text	= EL_Singleton<GUIManager>.GetInstance().GetMessage( Message.Common_msg.STATUS_CP ) + " " + SaveData.GetCommandPoint() + "/" + SaveData.CommandPointMax;	//ＣＰ
 		HitPointTimeText.text	= GetTimeText((int)EL_Singleton<GameManager>.GetInstance().GetHitPointTimeSpan()); 
 		StoneText.text		= EL_Singleton<GUIManager>.GetInstance().GetMessage( Message.Common_msg.STATUS_COUNT) + SaveData.GetDrink();
 	}
