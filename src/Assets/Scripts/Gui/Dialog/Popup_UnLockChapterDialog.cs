@@ -159,7 +159,7 @@ public class Popup_UnLockChapterDialog : EX2D_GUIController
 		}
 
 		dialog.HeaderTextCheck.text = EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.UNLOCK_CHAPTER_TITLE);
-		dialog.MessageTextCheck.text = EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.UNLOCK_CHAPTER_MSG) + EL_Singleton<GUIManager>.GetInstance().GetMessage((Message.Common_msg)(50 + chapter));
+		dialog.MessageTextCheck.text = EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.UNLOCK_CHAPTER_MSG) + EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.CHAPTER_NAME_00 + chapter);
 		dialog.ButtonOkTextCheck.text = EL_Singleton<GUIManager>.GetInstance().GetMessage(Message.Common_msg.OK);
 	}
 }
