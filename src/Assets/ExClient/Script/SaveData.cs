@@ -66,7 +66,7 @@ public static class SaveData
 
         // チャプター関連データ
         public int chapter_no = 0;							// 現在のチャプター数
-        public bool[] chapter_unlock = Enumerable.Repeat(false, 6).ToArray();					// チャプターが開放されているか
+        public bool[] chapter_unlock = Enumerable.Repeat(false, CHAPTER_FLAG_MAX_NUM).ToArray();					// チャプターが開放されているか
 
         // ステージ関連データ
         public int stage_no = 0;							// 現在のステージ数
@@ -81,8 +81,8 @@ public static class SaveData
 		// 育成論データ関連
 		public bool openingFlag = false;					// オープニングを見たか
 		public bool endingFlag = false;						// エンディングを見たか
-		public int command_point = 5;						// 命令できる回数 <- 7分経過で1回復
-		public bool[] magazine_invite = new bool[10];
+		public int command_point = CommandPointMax;						// 命令できる回数 <- 7分経過で1回復
+		public bool[] magazine_invite = new bool[MagazineInviteMax];
 		public bool completeFlag = false;
 		public bool drinkrewardFlag = false;
 		
