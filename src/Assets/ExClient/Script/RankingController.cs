@@ -44,8 +44,7 @@ public class RankingController : EL_Singleton<RankingController>
 			JSONObject response = sendResponse;
 			if ( response.GetField("status").b == true ){
 				// ユーザー名登録済み
-				string userName1 = SaveData.save_field.user_name;
-				if (userName1 == string.Empty)
+				if (SaveData.save_field.user_name == string.Empty)
 				{
 					SaveData.save_field.user_name = response.GetField("userName").str;
 				}
@@ -155,10 +154,9 @@ public class RankingController : EL_Singleton<RankingController>
 	public void sendDataAndUserCreate(string userName) {
 		string userKey = EL_Singleton<RankingController>.GetInstance().encryptedUniqueId;
 		int score = SaveData.save_field.ranking_point;
-		string userName2 = userName;
 		string level = (SaveData.save_field.level + 1).ToString();
 
-		sendData2(userKey, score, userName2, level);
+		sendData2(userKey, score, userName, level);
 	}
 
 	// sendData() : ゲーム結果でのランキング送信
