@@ -22,7 +22,7 @@ public class GameData : EL_Singleton<GameData> {
 	}
 	
 	[SerializeField]
-	private EnemyParamData[] enemy_data = new EnemyParamData[17];
+	private EnemyParamData[] enemy_data = new EnemyParamData[(int)Enemy.KIND.NUM];
 	
 	public static EnemyParamData EnemyData(Enemy.KIND kind)
 	{
