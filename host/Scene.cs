@@ -51,7 +51,7 @@ public static partial class GameScene
 		GameData data = Kit.Add<GameData>("GameData");
 		Kit.Set(data, "stage_data", Resources.Load("Data/StageData", typeof(StageData)));
 		Kit.Set(data, "player_data", Resources.Load("Data/PlayerParamData", typeof(PlayerParamData)));
-		EnemyParamData[] enemies = new EnemyParamData[17];
+		EnemyParamData[] enemies = new EnemyParamData[(int)Enemy.KIND.NUM];
 		for (int k = 1; k < enemies.Length; k++)
 			enemies[k] = Resources.Load("Data/EnemyParamData_" + k.ToString("00"), typeof(EnemyParamData)) as EnemyParamData;
 		Kit.Set(data, "enemy_data", enemies);
