@@ -27,7 +27,7 @@ public class PanelController : MonoBehaviour
     public OnCompleteEffect AddPuzzlePower = new OnCompleteEffect(delegate(int erase_type, string arg2)
     {
         BattleController battle_mgr = EL_Singleton<BattleController>.GetInstance();
-        battle_mgr.AddPuzzlePower((Panel.TYPE)erase_type, (float)(float.Parse(arg2)));
+        battle_mgr.AddPuzzlePower((Panel.TYPE)erase_type, float.Parse(arg2));
         return;
     });
 
