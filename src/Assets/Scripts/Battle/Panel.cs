@@ -225,7 +225,7 @@ public class Panel : MonoBehaviour
 
 		m_NowMoving = false;
 		
-		if (m_Type != TYPE.BLANK && m_PanelIndex.y < 7)
+		if (m_Type != TYPE.BLANK && m_PanelIndex.y < PanelController.GRID_HEIGHT)
 		{
 			m_RequestSearchSameColor = true;
 		}
@@ -268,7 +268,7 @@ public class Panel : MonoBehaviour
 		
 		if (cache_render != null)
 		{
-			cache_render.enabled = m_PanelIndex.y < 7;
+			cache_render.enabled = m_PanelIndex.y < PanelController.GRID_HEIGHT;
 		}
 		
 		Move_Fall();
