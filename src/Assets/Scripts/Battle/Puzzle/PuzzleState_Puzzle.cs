@@ -37,11 +37,11 @@ public class PuzzleState_Puzzle : State<PuzzleController>
         // AUTOチェック
         if (!Property.release && DebugMenu.GetFlag("AUTO"))
         {
-            int stX = UnityEngine.Random.Range(0, 7);
-            int stY = UnityEngine.Random.Range(0, 7);
-            for (int i = stX; i < 7; ++i)
+            int stX = UnityEngine.Random.Range(0, PanelController.GRID_WIDTH);
+            int stY = UnityEngine.Random.Range(0, PanelController.GRID_HEIGHT);
+            for (int i = stX; i < PanelController.GRID_WIDTH; ++i)
             {
-                for (int j = stY; j < 7; ++j)
+                for (int j = stY; j < PanelController.GRID_HEIGHT; ++j)
                 {
                     if (owner.PanelController.RequestMovePanel(new PanelIndex(i, j), PanelController.MOVE_DIRECTION.DOWN))
                     {
