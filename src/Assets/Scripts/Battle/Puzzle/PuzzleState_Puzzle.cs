@@ -159,7 +159,7 @@ public class PuzzleState_Puzzle : State<PuzzleController>
                     // SPパネルを消した時の処理
                     switch (panel.Type)
                     {
-                        case Panel.TYPE.MAX_NORMAL_PANEL_NUM:
+                        case Panel.TYPE.FIRE_SP:
                             {
                                 if (panel.EraseState == Panel.ERASE_STATE.NORMAL)
                                 {
