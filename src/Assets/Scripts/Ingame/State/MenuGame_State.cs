@@ -205,7 +205,7 @@ public class MenuGame_State_MainPuzzle : State<Menu_Game>
 			EL_Singleton<GameManager>.GetInstance().SetStageIndex(owner.GetStageIndex());
 			sec = (int)EL_Singleton<BattleController>.GetInstance().BattleTimer;
 			exp = GameManager.GetRankPoint(owner.GetChapterIndex(), owner.GetStageIndex(), exp, sec);
-			SaveData.AddExp (exp, 9999999);
+			SaveData.AddExp (exp, SaveData.TotalMaxExp);
             SaveData.AddRankingPoint(exp);
 			
 			score_up = false;
@@ -228,7 +228,7 @@ public class MenuGame_State_MainPuzzle : State<Menu_Game>
 			sec = (int)EL_Singleton<BattleController>.GetInstance().BattleTimer;
 			exp = GameManager.GetRankPoint(owner.GetChapterIndex(), owner.GetStageIndex(), exp, sec);
 			score_up = SaveData.SetStageHighTime (owner.GetChapterIndex(), owner.GetStageIndex(), sec);
-			SaveData.AddExp (exp, 9999999);
+			SaveData.AddExp (exp, SaveData.TotalMaxExp);
             SaveData.AddRankingPoint(exp);
 
 			combo_up = SaveData.SetStageHighCombo (owner.GetChapterIndex(), owner.GetStageIndex(), EL_Singleton<PuzzleController>.GetInstance().MaxChainNum);
