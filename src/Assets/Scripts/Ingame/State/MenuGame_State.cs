@@ -532,7 +532,7 @@ public class MenuGame_State_Reset01 : State<Menu_Game>
 	
 	private void Update ()
 	{
-		int	ad_id = -1;
+		int	bgm_no = -1;
 		Enemy enemy = null;
 		if (owner.CheckPause() == true) {
 			return;
@@ -555,9 +555,9 @@ public class MenuGame_State_Reset01 : State<Menu_Game>
 			EL_Singleton<GUIManager>.GetInstance().FadeIn();
 		}
 		
-		ad_id = EL_Singleton<MapController>.GetInstance().GetBGMNo();
+		bgm_no = EL_Singleton<MapController>.GetInstance().GetBGMNo();
 		SoundManager.StopBGM("", 1f);
-		bool res=SoundManager.FadeBGM(ad_id, 1f);
+		bool res=SoundManager.FadeBGM(bgm_no, 1f);
 		if(!res) SoundManager.FadeBGM("STRAIN", 1f);
 		
 		//敵にあわせたBGM再生
