@@ -57,8 +57,7 @@ public class ScrollBar : MonoBehaviour
 	
 	float GetPointY ()
 	{
-		float ret = Mathf.Lerp (start_y, end_y, current_percent);
-		return ret;
+		return Mathf.Lerp (start_y, end_y, current_percent);
 	}
 	
 	float CalcDeltaPercent (float delta_y)
