@@ -170,7 +170,7 @@ public class PlayerStatus : MonoBehaviour
 		m_AtkText.text = "" + GameData.PlayerData.GetAttackPower (LV) + "";
 		// LV が 99 以下の場合 経験値のテキストを更新する。
 		// HP と ATK は常時更新する。
-		if ( LV +1 < 100 ) {
+		if ( LV +1 < SaveData.MaxLevel ) {
 			int nextExp = GameData.PlayerData.GetNextLVExp (LV) - SaveData.save_field.exp;
 			if (nextExp < 0 ) {
 				nextExp = 0 ;
