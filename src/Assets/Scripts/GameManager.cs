@@ -400,9 +400,9 @@ public class GameManager : EL_Singleton<GameManager> {
 		int star = GetRank(chapter,stage,time);
 
 		if( star == ((int)StageData.ScoreSet.RANK.STAR_1) ){
-			return (int)((float)score * 1.2f);
+			return (int)(score * 1.2f);
 		}else if( star == ((int)StageData.ScoreSet.RANK.STAR_2) ){
-			return (int)((float)score * 1.1f);
+			return (int)(score * 1.1f);
 		}else if( star >= ((int)StageData.ScoreSet.RANK.STAR_3) ){
 			return score;
 		}else{
