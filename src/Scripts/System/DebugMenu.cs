@@ -108,7 +108,7 @@ public class DebugMenu : EL_ProtectSingleton<DebugMenu>
                     case INTERFACE.SLIDER:
                         //スライダー
                         Rect r1_1 = new Rect(r.x + r.width, r.y, r.width, r.height);
-                        flags[count].val = (int)GUI.HorizontalSlider(r1_1, (float)flags[count].val, (float)flags[count].slider_min, (float)flags[count].slider_max);
+                        flags[count].val = (int)GUI.HorizontalSlider(r1_1, flags[count].val, flags[count].slider_min, flags[count].slider_max);
                         //現在の値表示用label
                         Rect r2 = new Rect(r1_1.x + r1_1.width, r1_1.y, r1_1.width, r1_1.height);
                         GUI.Label(r2, flags[count].val.ToString());
