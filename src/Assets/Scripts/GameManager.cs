@@ -163,10 +163,10 @@ public class GameManager : EL_Singleton<GameManager> {
 		DateTime now;
 		DateTime prev;
 		double recover_minutes = 0.0f;
-		int RECOVER_POINT = 5;
+		int RECOVER_POINT = SaveData.CommandPointMax;
 		int point_count = 0;
 		int prev_point = 0;
-		RECOVER_POINT = 5;
+		RECOVER_POINT = SaveData.CommandPointMax;
 		if(RECOVER_POINT <= SaveData.GetCommandPoint()){
 			m_HitPointTimeSpan = 0;
 			SaveData.save_field.last_time = DateTime.Now;
@@ -174,19 +174,19 @@ public class GameManager : EL_Singleton<GameManager> {
 		}
 		point_count = RECOVER_POINT - SaveData.GetCommandPoint();
 		if( point_count > 1 ){
-			prev_point = (point_count - 1) * 7 * 60 * 1000;
+			prev_point = (point_count - 1) * SaveData.CommandPointMinutes * 60 * 1000;
 		}
 		now = DateTime.Now;
 		prev = SaveData.save_field.last_time;
 		t = now - prev;
-		m_HitPointTimeSpan = prev_point + 7 * 60 * 1000 - t.TotalMilliseconds;
-		recover_minutes = t.TotalMinutes / 7;
+		m_HitPointTimeSpan = prev_point + SaveData.CommandPointMinutes * 60 * 1000 - t.TotalMilliseconds;
+		recover_minutes = t.TotalMinutes / SaveData.CommandPointMinutes;
 		if (recover_minutes < 1) {
 			recover_minutes = 0;
 		}
 		if (recover_minutes >= 1) {
 			// 回復した分だけ進め、端数の時間は残す
-			SaveData.save_field.last_time = prev.AddMinutes((int)recover_minutes * 7);
+			SaveData.save_field.last_time = prev.AddMinutes((int)recover_minutes * SaveData.CommandPointMinutes);
 		}
 		SaveData.AddCommandPoint((int)recover_minutes);
 	}
