@@ -318,7 +318,7 @@ public class GameManager : EL_Singleton<GameManager> {
 		nowLv = lv;
 
 		///レベルアップでランクが上がる場合を"有り"として調査
-		for(int i = lv; i < 100; i++){
+		for(int i = lv; i < SaveData.MaxLevel; i++){
 			needExp = GameData.PlayerData.GetNextLVExp(nowLv);
 			if(exp - needExp < 0){
 				break;
@@ -346,14 +346,14 @@ public class GameManager : EL_Singleton<GameManager> {
 		prevLv = lv;
 		nowLv = lv;
 
-		for(int i = lv; i < 100; i++){
+		for(int i = lv; i < SaveData.MaxLevel; i++){
 			needExp = GameData.PlayerData.GetNextLVExp(nowLv);
 			if(exp - needExp < 0){
 				break;
 			}
 			exp -= needExp;
 			nowLv++;
-			if (nowLv >= 100) {
+			if (nowLv >= SaveData.MaxLevel) {
 				nowLv = 99;
 			}
 			SaveData.AddLevel(1);
@@ -361,7 +361,7 @@ public class GameManager : EL_Singleton<GameManager> {
 			updateFlag = true;
 		}
 
-		if (updateFlag && SaveData.save_field.level >= 100) {
+		if (updateFlag && SaveData.save_field.level >= SaveData.MaxLevel) {
 			SaveData.SetExp(0);
 		}
 
