@@ -114,8 +114,7 @@ public class EffectManager : EL_Singleton<EffectManager> {
 	public GameObject Create(TYPE type, Vector3 start_pos) {
 		EffectParam param = new EffectParam();
 		param.start_pos = start_pos;
-		GameObject obj = Create(type, param);
-		return obj;
+		return Create(type, param);
 	}
 	
 	/// <summary>
