@@ -81,8 +81,7 @@ public static class Native {
 		}
 		AndroidJavaClass appHelper = new AndroidJavaClass(Property.BundleIdentifier + ".AppHelper");
 		if(appHelper != null){
-			int res = appHelper.CallStatic<int>("getSoundResume");
-			return res;
+			return appHelper.CallStatic<int>("getSoundResume");
 		}
 
 		return 0;
