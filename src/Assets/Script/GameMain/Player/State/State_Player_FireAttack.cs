@@ -46,7 +46,7 @@ public class State_Player_FireAttack : State<Player> {
 				}
 				yield return null;
 			} else {
-				if( info.normalizedTime > 0.5f ) {
+				if( info.normalizedTime > ATTACK_EEFECT_FRAME ) {
 					attack_effect = true;
 					// 振動させる
 					Common.Vibrate();

@@ -47,7 +47,7 @@ public class State_Player_IceAttack : State<Player> {
 				}
 				yield return null;
 			} else {
-				if( info.normalizedTime > 0.5f ) {
+				if( info.normalizedTime > ATTACK_EEFECT_FRAME ) {
 					attack_effect = true;
 					// 振動させる
 					Common.Vibrate();
