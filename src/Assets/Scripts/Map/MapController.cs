@@ -73,9 +73,9 @@ public class MapController : EL_Singleton<MapController>
 	//===========================================================================
     protected override void Initialize()
     {
-		map_folder[0] = transform.FindChild("Front");
-		map_folder[1] = transform.FindChild("Middle");
-		map_folder[2] = transform.FindChild("BackGround");
+		map_folder[(int)MapLayer.Front] = transform.FindChild("Front");
+		map_folder[(int)MapLayer.Middle] = transform.FindChild("Middle");
+		map_folder[(int)MapLayer.BackGround] = transform.FindChild("BackGround");
 	}
 
 	//===========================================================================
