@@ -20,7 +20,7 @@ public class State_Player_Run : State<Player>
     {
         if (!map_controller.isExistEnemyInCamera())
         {
-            map_controller.ScrollGround(-5f, this.gameObject, "OnCompleteMoveToNextBlock");
+            map_controller.ScrollGround(-MapController.BLOCK_WIDTH, this.gameObject, "OnCompleteMoveToNextBlock");
         }
         else
         {
@@ -48,7 +48,7 @@ public class State_Player_Run : State<Player>
 		
 		while (EL_Singleton<GUIManager>.GetInstance().CheckPause()) yield return null;
 		
-        map_controller.ScrollGround(-5f, this.gameObject, "OnCompleteMoveToNextBlock");
+        map_controller.ScrollGround(-MapController.BLOCK_WIDTH, this.gameObject, "OnCompleteMoveToNextBlock");
 
         if (animator != null)
         {
