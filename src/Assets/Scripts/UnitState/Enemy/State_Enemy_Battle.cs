@@ -75,8 +75,8 @@ public class State_Enemy_Battle : State<Enemy>
 			// 一回きり
 			if(attack_flag == false)
 			{
-				int temp = (int)((state_info.normalizedTime - current_loop_num)*100);
-				if(ATTACK_START_FRAME[(int)owner.GetKind()] < temp)
+				int percent = (int)((state_info.normalizedTime - current_loop_num)*100);
+				if(ATTACK_START_FRAME[(int)owner.GetKind()] < percent)
 				{
 					GameObject attack_object = owner.CreateAttackObject();
 					if(attack_object != null)
