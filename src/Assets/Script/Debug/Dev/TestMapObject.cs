@@ -192,7 +192,7 @@ public class TestMapObject : MonoBehaviour {
 			}
 			
 			// もし0だったら消す
-			if( (int)block_data.enemy_no == 0 ) {
+			if( block_data.enemy_no == Enemy.KIND.NONE ) {
 				if ( children[i].enemy_object!=null ) {
 					// いたら消す
 					DestroyImmediate(children[i].enemy_object);
