@@ -23,8 +23,8 @@ public class SwordAttack : MonoBehaviour {
 		}
 		
 		if (hit_effect_prefab != null) {
-			Vector3 enemy_pos = BattleController.GetInstance().GetPlayer().GetTransform().position;
-			Instantiate(hit_effect_prefab, enemy_pos + new Vector3(0f, 1.3f, 0f), Quaternion.identity);
+			Vector3 player_pos = BattleController.GetInstance().GetPlayer().GetTransform().position;
+			Instantiate(hit_effect_prefab, player_pos + new Vector3(0f, 1.3f, 0f), Quaternion.identity);
 		}
 		
 		Destroy(gameObject);
